@@ -1,0 +1,86 @@
+using UnityEngine;
+using DarkTonic.MasterAudio;
+using System;
+using System.IO;
+using LorvaTor;
+
+namespace App
+{
+    public class SaveProviderFile : SaveProvider
+    {
+        [ReadOnly]
+        public string fileFolder = string.Empty;
+
+        public SaveProviderFile()
+        {}
+
+        string GetFilePath(string key)
+        {
+            return fileFolder + key;
+        }
+
+        public bool Exist(string filename)
+        {
+            return File.Exists(fileFolder+filename);
+        }
+
+        public void Delete(string filename)
+        {
+            File.Delete(fileFolder+filename);
+        }
+
+        void Awake()
+        {
+
+        }
+
+        public override void Init()
+        {
+            fileFolder = Application.persistentDataPath + "/";
+            Directory.CreateDirectory(fileFolder);
+            InitializationComplete(true);
+        }
+
+        public override void ReadSave(string key, Action<SaveProvider, byte[]> onRead)
+        {
+            // Recuperation du fichier
+            byte[] bytes = null;
+            try
+            {
+                using(FileStream file = File.Open(GetFilePath(key), FileMode.OpenOrCreate))
+                {
+                    if(file.Length > 0)
+                    {
+                        var reader = new BinaryReader(file);
+                        bytes = reader.ReadBytes((int)file.Length);
+                    }
+                    file.Close();
+                }
+            }
+            catch
+            {
+                Debug.LogError("Can't read file "+GetFilePath(key));
+            }
+            onRead(this, bytes);
+        }
+
+        public override void WriteSave(string key, byte[] bytes, Action<SaveProvider> onWrite = null)
+        {
+            try
+            {
+                using (FileStream fs = File.Create(GetFilePath(key)))
+                {
+                    fs.Write(bytes, 0, bytes.Length);
+                    fs.Close();
+                }
+
+                if(onWrite != null)
+                    onWrite(this);
+            }
+            catch
+            {
+                Debug.LogError("Can't write file "+GetFilePath(key));
+            }
+        }
+    }
+}

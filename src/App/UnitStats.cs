@@ -1,0 +1,8 @@
+using UI;
+
+namespace App
+{
+    public class UnitStats : GameplayStatsBox
+    {
+    }
+}

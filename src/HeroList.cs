@@ -1,0 +1,3 @@
+public class HeroList : App.BaseUnitList<App.HeroType>
+{
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace LorvaTor
+{
+	public class ReadOnlyAttribute : PropertyAttribute
+	{
+
+	}
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace Sound
+{
+	public class MusicLib : ScriptableObject
+	{
+		public AudioClip title;
+		public AudioClip gameplay;
+		public AudioClip combat;
+	}
+}

@@ -1,0 +1,5 @@
+using UnityEngine;
+
+public class TowerList : App.BaseUnitList<App.TowerType>
+{
+}
