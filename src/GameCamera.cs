@@ -1,7 +1,7 @@
 using UnityEngine;
 using LorvaTor;
 using LorvaTor.Injection;
-using LorvaTor.Easing;
+using static LorvaTor.Easing;
 using App;
 
 public class GameCamera : MonoBehaviour {

@@ -6,7 +6,6 @@ using UnityEngine.Events;
 using UnityEngine.Purchasing;
 using UnityEngine.UI;
 using Random = UnityEngine.Random;
-using LuckyDebug = LorvaTor.Debug;
 using LorvaTor;
 using LorvaTor.Injection;
 using Object = UnityEngine.Object;

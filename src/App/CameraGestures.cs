@@ -1,6 +1,6 @@
 using UnityEngine;
 using Lean;
-using LorvaTor.Easing;
+using static LorvaTor.Easing;
 using LorvaTor;
 
 namespace App {

@@ -1,5 +1,5 @@
 using LorvaTor;
-using LorvaTor.Easing;
+using static LorvaTor.Easing;
 using UnityEngine;
 
 namespace App {

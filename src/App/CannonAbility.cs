@@ -47,7 +47,7 @@ namespace App {
 			attackTarget = null;
 		}
 		
-		protected Projectile CreateProjectile(Vector3 startPosition, Vector3 targetPosition, Target target) {
+		protected Projectile CreateProjectile(Vector3 startPosition, Vector3 targetPosition, Target target = null) {
 
 			var instance = projectilePrefab.FastInstantiate<Projectile>(startPosition, cannon.cannon.rotation, transform);
 			instance.prefab = projectilePrefab;

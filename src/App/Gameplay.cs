@@ -4,7 +4,7 @@ using DG.Tweening;
 using LorvaTor;
 using UnityEngine;
 using UnityEngine.Events;
-using App.Sound;
+using Sound;
 using LorvaTor.Injection;
 using UnityEngine.SceneManagement;
 

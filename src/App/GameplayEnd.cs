@@ -1,4 +1,4 @@
-using App.UI;
+using UI;
 using DG.Tweening;
 using LorvaTor;
 using LorvaTor.Injection;

@@ -4,7 +4,7 @@ using UnityEngine.Events;
 
 using DG.Tweening;
 using LorvaTor;
-using LorvaTor.Easing;
+using static LorvaTor.Easing;
 using LorvaTor.Injection;
 
 namespace App

@@ -33,7 +33,7 @@ namespace App
 			Injector.Inject(this);
 		}
 		
-		public void LaunchAt(Vector3 destination, Target target, bool autoLaunch = true)
+		public void LaunchAt(Vector3 destination, Target target = null, bool autoLaunch = true)
 		{
 			this.destination = destination;
 			this.target = target;

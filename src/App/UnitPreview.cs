@@ -2,7 +2,7 @@ using UnityEngine;
 
 using App;
 using LorvaTor;
-using LorvaTor.Easing;
+using static LorvaTor.Easing;
 
 namespace App
 {
@@ -10,7 +10,7 @@ namespace App
     {
         public const string shader = "LorvaTor/Unlit/Transparent Color";
 
-        public static UnitPreview CheckIn(Transform target, bool enabled)
+        public static UnitPreview CheckIn(Transform target, bool enabled = true)
         {
             if (!enabled)
             {

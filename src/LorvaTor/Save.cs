@@ -39,6 +39,11 @@ namespace LorvaTor {
         return types[typeName];
       }
 
+      public override void BindToName(Type serializedType, out string assemblyName, out string typeName) {
+        assemblyName = serializedType.Assembly.GetName().Name;
+        typeName = serializedType.FullName;
+      }
+
       private bool IsSaveType(Type type) {
         if (type.IsArray) return IsSaveType(type.GetElementType());
         if (type.Assembly != assembly && type.Assembly != typeof(object).Assembly) return false;

@@ -25,6 +25,10 @@ namespace LorvaTor {
       onSaveUpdated.Invoke();
     }
 
+    public void Set<T>(string key, T value) {
+      Set(key, (object)value);
+    }
+
     public void Clear() {
       LoadSave(new Save());
       onSaveUpdated.Invoke();

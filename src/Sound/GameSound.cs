@@ -219,7 +219,7 @@ namespace Sound
             return Play(clip, origin);
         }
 
-        public AudioSource PlayAndLock(AudioClip clip, GameObject origin, float volume = 1, AudioSource source = null, float overlap = 0.7f)
+        public AudioSource PlayAndLock(AudioClip clip, GameObject origin, float volume = 1, AudioSource source = null, float locked = 0.7f)
         {
             if(clip == null || !enabled)
             return null;
@@ -227,7 +227,7 @@ namespace Sound
             if(lockedSounds.Contains(clip))
                 return null;
 
-            StartCoroutine(LockSoundFor(clip, overlap));
+            StartCoroutine(LockSoundFor(clip, locked));
             return Play(clip, origin, volume, source);
         }
 

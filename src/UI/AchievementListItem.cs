@@ -15,7 +15,7 @@ using DG.Tweening;
 using UI;
 
 using App;
-using App.Store;
+using static App.Store;
 
 /// <summary>
 /// Attach this to the given item 

@@ -1,5 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
+using DG.Tweening;
 using App;
 using LorvaTor;
 using LorvaTor.Injection;
@@ -56,9 +57,9 @@ namespace UI {
         virtual protected void ShowTransition(System.Action onComplete) {
             gameObject.SetActive( true );
             if ( background != null ) {
-                background.AnimateIn( container, overlayAlpha: 0.22f, scale: 1.2f ).OnComplete( visibility.ShowComplete );
+                background.AnimateIn( container, 0.22f, 1.2f ).OnComplete( visibility.ShowComplete );
             } else if ( container != null ) {
-                Animations.pop.PopFadeIn( container, 0.15f, 0.9f, uiAlpha: 1f ).OnComplete( visibility.ShowComplete );
+                Animations.pop.PopFadeIn( container, 0.15f, 0.9f, toAlpha: 1f ).OnComplete( visibility.ShowComplete );
             }
         }
 
@@ -73,12 +74,12 @@ namespace UI {
             if ( background != null ) {
                 background.AnimateOut( container ).OnComplete( HideTweenComplete );
             } else if ( container != null ) {
-                Animations.pop.PopFadeOut( container, 0.22f, 0.9f, uiAlpha: 0f ).OnComplete( HideTweenComplete );
+                Animations.pop.PopFadeOut( container, 0.22f, 0.9f, toAlpha: 0f ).OnComplete( HideTweenComplete );
             }
         }
 
         private void HideTweenComplete() {
-            Delay.DelayCallTo( visibility.HideComplete, delay: 0.01f, coordinator: transform );
+            Delay.DelayCallTo( visibility.HideComplete, 0.01f, transform );
         }
 
         virtual protected void OnHide() {

@@ -5,7 +5,6 @@ using UnityEngine.Events;
 using LorvaTor;
 using LorvaTor.UI;
 using LorvaTor.Injection;
-using LorvaTor.Layout;
 using App;
 using Sound;
 using DG.Tweening;

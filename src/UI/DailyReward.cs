@@ -1,5 +1,4 @@
 using LorvaTor;
-using LorvaTor.Extensions;
 using LorvaTor.Injection;
 using DG.Tweening;
 using UnityEngine;

@@ -1,6 +1,5 @@
 using DG.Tweening;
 using UnityEngine;
-using LorvaTor.Extensions;
 using LorvaTor.Injection;
 
 namespace UI

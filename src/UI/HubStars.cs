@@ -34,7 +34,7 @@ namespace UI
             totalStars = levelSelect.GetTotalStars();
             levelSelect.onStarSet.AddListener(SetValue);
             if (levelSelect.starSet)
-                SetValue(levelSelect.GetCurrentStars());
+                SetValue(levelSelect.GetCurrentStars(true));
         }
 
         void OnSectionChange(HubSection section)

@@ -7,7 +7,6 @@
  * is open.
  */
 using App;
-using App.Tutorial;
 using DG.Tweening;
 using LorvaTor;
 using LorvaTor.Injection;

@@ -13,7 +13,6 @@ using DG.Tweening;
 using static App.Store;
 using LorvaTor.Injection;
 using UnityEngine.UI;
-using App.Tutorial;
 using UnityEngine.Events;
 
 namespace UI

@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using LorvaTor;
 using LorvaTor.UI;
-using LorvaTor.Layout;
 using LorvaTor.Injection;
 
 namespace UI

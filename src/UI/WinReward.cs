@@ -87,7 +87,7 @@ namespace UI
 		private void ShowSequence ()
 		{
 			sequence = DOTween.Sequence();
-			sequence.Append(Animations.pop.PopFadeIn(background.transform, scale: new Vector3(1, 0, 1)));
+			sequence.Append(Animations.pop.PopFadeIn(background.transform, new Vector3(1, 0, 1), Vector3.one));
 			
 			sequence.InsertCallback(.9f, delegate() {
 				Animations.fade.FadeIn(textFadeGroup, .75f, Ease.OutQuint, 1f, 0f);

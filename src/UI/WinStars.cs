@@ -72,7 +72,7 @@ namespace UI
 			// Star 1
 			if (total > 0) {
 				sequence.InsertCallback(startDelay, delegate {
-					Animations.pop.PopFadeIn(star1.transform, timeIn:timePerStar, scale:1.5f);
+					Animations.pop.PopFadeIn(star1.transform, time:timePerStar, to:1.5f);
 					Audio(clipStar1);
 				});
 				
@@ -84,7 +84,7 @@ namespace UI
 			// Star 2
 			if (total > 1) {
 				sequence.InsertCallback(startDelay + delayPerStar, delegate {
-					Animations.pop.PopFadeIn(star2.transform, timeIn:timePerStar, scale:1.5f);
+					Animations.pop.PopFadeIn(star2.transform, time:timePerStar, to:1.5f);
 					Audio(clipStar2);
 				});
 				
@@ -96,7 +96,7 @@ namespace UI
 			// Star 3
 			if (total > 2) {
 				sequence.InsertCallback(startDelay + delayPerStar * 2, delegate {
-					Animations.pop.PopFadeIn(star3.transform, timeIn:timePerStar, scale:1.5f);
+					Animations.pop.PopFadeIn(star3.transform, time:timePerStar, to:1.5f);
 					Audio(clipStar3);
 				});
 				

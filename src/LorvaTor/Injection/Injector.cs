@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
 using System.Linq.Expressions;
@@ -15,20 +16,47 @@ namespace LorvaTor.Injection {
 
       for (int i = 0; i < type.fields.Length; i++) {
         ReflectedField field = type.fields[i];
-        object value = null;
-        if (field.attribute.identifier.IsNullOrEmpty()) {
-          bindingsByType.TryGetValue(field.type, out value);
-        }
-        else {
-          bindingsByName.TryGetValue(field.attribute.identifier, out value);
+        object value = Find(o, field);
+        MonoBehaviour behaviour = o as MonoBehaviour;
+
+        if (value == null && field.attribute.injectOnStart && behaviour != null && behaviour.gameObject.activeInHierarchy) {
+          // Waits for Start, so bindings made until then may still fill it
+          behaviour.StartCoroutine(InjectOnStart(behaviour, field));
+          continue;
         }
 
-        if (value == null && !field.attribute.allowNull) {
-          Debug.LogError(string.Format("Injector : Trying to inject a null value in a {0} field type. Check your binding order or set allowNull to true in the Inject attribute.", o.GetType()));
-        }
-
-        field.fieldInfo.SetValue(o, value);
+        Set(o, field, value);
       }
+    }
+
+    private static IEnumerator InjectOnStart(object o, ReflectedField field) {
+      yield return null;
+      Set(o, field, Find(o, field));
+    }
+
+    private static void Set(object o, ReflectedField field, object value) {
+      if (value == null && field.attribute.required && !field.attribute.allowNull) {
+        Debug.LogError(string.Format("Injector : Trying to inject a null value in a {0} field type. Check your binding order or set allowNull to true in the Inject attribute.", o.GetType()));
+      }
+
+      field.fieldInfo.SetValue(o, value);
+    }
+
+    private static object Find(object o, ReflectedField field) {
+      object value = null;
+      if (field.attribute.identifier.IsNullOrEmpty()) {
+        bindingsByType.TryGetValue(field.type, out value);
+      }
+      else {
+        bindingsByName.TryGetValue(field.attribute.identifier, out value);
+      }
+
+      // Else on the object's components, then in its parents
+      Component component = o as Component;
+      if (value != null || component == null || !(field.type.IsInterface || typeof(Component).IsAssignableFrom(field.type))) return value;
+      if (field.attribute.injectComponent) value = component.GetComponent(field.type);
+      if (value == null && field.attribute.expectedFromParent && component.transform.parent != null) value = component.transform.parent.GetComponentInParent(field.type);
+      return value;
     }
 
     public static void Bind(object o) {
@@ -131,8 +159,14 @@ namespace LorvaTor.Injection {
   public class Inject : System.Attribute {
     public string identifier;
     public bool allowNull;
-    public Inject(bool allowNull = false) {
+    public bool required = true;
+    public bool injectComponent = true;
+    public bool injectOnStart = true;
+    public bool expectedFromParent = true;
+    public Inject(bool allowNull = false, bool required = true, bool expectedFromParent = true) {
       this.allowNull = allowNull;
+      this.required = required;
+      this.expectedFromParent = expectedFromParent;
     }
 
     public Inject(string identifier, bool allowNull = false) {

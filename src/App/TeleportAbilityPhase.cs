@@ -1,0 +1,8 @@
+namespace App
+{
+    public enum TeleportAbilityPhase
+    {
+        NONE, // idle
+        IN    // gone, waiting to come out at the destination
+    }
+}

@@ -1,0 +1,6 @@
+namespace LorvaTor.Achievements
+{
+	public class RewardGroup : Reward
+	{
+	}
+}

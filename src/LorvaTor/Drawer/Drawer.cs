@@ -1,0 +1,4 @@
+// Namespace of the inspector drawers, imported by WaveSpawner; nothing in it is used at run time.
+namespace LorvaTor.Drawer
+{
+}

@@ -1,0 +1,8 @@
+namespace LorvaTor {
+  public enum StatePhase {
+    Enter,
+    Update,
+    Exit,
+    Complete
+  }
+}

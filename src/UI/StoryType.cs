@@ -1,0 +1,8 @@
+namespace UI
+{
+	public enum StoryType
+	{
+		INTRO,
+		OUTRO
+	}
+}

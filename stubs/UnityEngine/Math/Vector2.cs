@@ -1,0 +1,64 @@
+// Stand-in for Unity's UnityEngine.Vector2 (the engine is not on this machine).
+using System;
+
+namespace UnityEngine;
+
+[Serializable]
+public struct Vector2 : IEquatable<Vector2>
+{
+    public const float kEpsilon = 1E-05f;
+    public float x;
+    public float y;
+
+    public Vector2(float x, float y) { this.x = x; this.y = y; }
+
+    public float this[int index]
+    {
+        get => index switch { 0 => x, 1 => y, _ => throw new IndexOutOfRangeException("Invalid Vector2 index!") };
+        set { switch (index) { case 0: x = value; break; case 1: y = value; break; default: throw new IndexOutOfRangeException("Invalid Vector2 index!"); } }
+    }
+
+    public static Vector2 zero => new Vector2(0f, 0f);
+    public static Vector2 one => new Vector2(1f, 1f);
+    public static Vector2 up => new Vector2(0f, 1f);
+    public static Vector2 down => new Vector2(0f, -1f);
+    public static Vector2 left => new Vector2(-1f, 0f);
+    public static Vector2 right => new Vector2(1f, 0f);
+
+    public float sqrMagnitude => x * x + y * y;
+    public float magnitude => Mathf.Sqrt(x * x + y * y);
+    public Vector2 normalized { get { var v = this; v.Normalize(); return v; } }
+
+    public void Set(float newX, float newY) { x = newX; y = newY; }
+    public void Normalize()
+    {
+        float m = magnitude;
+        this = m > kEpsilon ? this / m : zero;
+    }
+
+    public static float Dot(Vector2 a, Vector2 b) => a.x * b.x + a.y * b.y;
+    public static Vector2 Lerp(Vector2 a, Vector2 b, float t) { t = Mathf.Clamp01(t); return new Vector2(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t); }
+    public static Vector2 LerpUnclamped(Vector2 a, Vector2 b, float t) => new Vector2(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t);
+    public static Vector2 Scale(Vector2 a, Vector2 b) => new Vector2(a.x * b.x, a.y * b.y);
+
+    public static Vector2 operator +(Vector2 a, Vector2 b) => new Vector2(a.x + b.x, a.y + b.y);
+    public static Vector2 operator -(Vector2 a, Vector2 b) => new Vector2(a.x - b.x, a.y - b.y);
+    public static Vector2 operator *(Vector2 a, Vector2 b) => new Vector2(a.x * b.x, a.y * b.y);
+    public static Vector2 operator /(Vector2 a, Vector2 b) => new Vector2(a.x / b.x, a.y / b.y);
+    public static Vector2 operator -(Vector2 a) => new Vector2(-a.x, -a.y);
+    public static Vector2 operator *(Vector2 a, float d) => new Vector2(a.x * d, a.y * d);
+    public static Vector2 operator *(float d, Vector2 a) => new Vector2(a.x * d, a.y * d);
+    public static Vector2 operator /(Vector2 a, float d) => new Vector2(a.x / d, a.y / d);
+    public static bool operator ==(Vector2 a, Vector2 b) => (a - b).sqrMagnitude < kEpsilon * kEpsilon;
+    public static bool operator !=(Vector2 a, Vector2 b) => !(a == b);
+
+    public static implicit operator Vector2(Vector3 v) => new Vector2(v.x, v.y);
+    public static implicit operator Vector3(Vector2 v) => new Vector3(v.x, v.y, 0f);
+    public static implicit operator Vector2(Vector4 v) => new Vector2(v.x, v.y);
+    public static implicit operator Vector4(Vector2 v) => new Vector4(v.x, v.y, 0f, 0f);
+
+    public bool Equals(Vector2 other) => x == other.x && y == other.y;
+    public override bool Equals(object other) => other is Vector2 v && Equals(v);
+    public override int GetHashCode() => x.GetHashCode() ^ (y.GetHashCode() << 2);
+    public override string ToString() => $"({x:F2}, {y:F2})";
+}
