@@ -7,7 +7,7 @@ namespace App
 {
 	/// <summary>
 	/// The device's back key (Escape): raises onEscape and, while sceneControllerActions is on,
-	/// calls Escape() on the controller of the scene loaded last.
+	/// calls Escape() on the controller of the scene on top.
 	/// </summary>
 	public class DeviceControls : MonoBehaviour
 	{
@@ -33,8 +33,15 @@ namespace App
 
 			if (!sceneControllerActions) return;
 
-			SceneResult top = scenes.GetLastLoaded();
-			if (top != null && top.controller != null) top.controller.Escape();
+			// The top scene is the last loaded one still shown: the hub's section scenes, loaded after
+			// it, hand their section to the hub and hide their own root.
+			for (int i = scenes.loadedScenes.Count - 1; i >= 0; i--)
+			{
+				SceneController top = scenes.loadedScenes[i].controller;
+				if (top != null && !top.gameObject.activeInHierarchy) continue;
+				if (top != null) top.Escape();
+				return;
+			}
 		}
 	}
 }

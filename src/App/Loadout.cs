@@ -186,7 +186,7 @@ namespace App
 		public void Fill(List<T> selections = null) {
 			if (selections == null) selections = all.GetUnlocked(list);
 			var index = 0;
-			foreach (T nit in list) {
+			foreach (T nit in list.ToArray()) {
 				if (selections.Count == 0) break;
 				if (nit == null) {
 					selections[0].state.isNew = true;

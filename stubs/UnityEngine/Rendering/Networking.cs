@@ -1,8 +1,8 @@
 // Stand-in for Unity's UnityEngine.Networking.UnityWebRequest (the engine is not on this machine): the request
-// is made for real with HttpClient, which honours the http_proxy setting, on a background task; the operation
-// that a coroutine waits on completes on the game's thread at the next frame.
+// is made for real with HttpClient, which honours the http_proxy setting, on a background task; the next frame
+// waits for its answer and completes the operation that a coroutine waits on, so runs repeat exactly.
 using System;
-using System.Collections.Concurrent;
+using System.Collections.Generic;
 using System.Net.Http;
 using System.Text;
 using System.Threading.Tasks;
@@ -34,17 +34,24 @@ namespace UnityEngine.Networking
         public const string kHttpVerbGET = "GET";
 
         static readonly HttpClient s_Client = new HttpClient();
-        static readonly ConcurrentQueue<UnityWebRequestAsyncOperation> s_Finished = new ConcurrentQueue<UnityWebRequestAsyncOperation>();
+        static readonly List<UnityWebRequest> s_Sent = new List<UnityWebRequest>();
 
         static UnityWebRequest()
         {
             Runtime.onFrame += _ =>
             {
-                while (s_Finished.TryDequeue(out UnityWebRequestAsyncOperation op)) op.Finish();
+                var sent = s_Sent.ToArray();
+                s_Sent.Clear();
+                foreach (var request in sent)
+                {
+                    request.m_Task.Wait();
+                    request.m_Operation.Finish();
+                }
             };
         }
 
         UnityWebRequestAsyncOperation m_Operation;
+        Task m_Task;
 
         public UnityWebRequest() { }
         public UnityWebRequest(string url) { this.url = url; }
@@ -77,7 +84,8 @@ namespace UnityEngine.Networking
         {
             if (m_Operation != null) throw new InvalidOperationException("UnityWebRequest has already been sent; its field cannot be altered");
             m_Operation = new UnityWebRequestAsyncOperation { webRequest = this };
-            Task.Run(Perform);
+            m_Task = Task.Run(Perform);
+            s_Sent.Add(this);
             return m_Operation;
         }
 
@@ -105,7 +113,6 @@ namespace UnityEngine.Networking
             }
             if (downloadHandler != null) downloadHandler.isDone = true;
             isDone = true;
-            s_Finished.Enqueue(m_Operation);
         }
 
         public void Abort() { }

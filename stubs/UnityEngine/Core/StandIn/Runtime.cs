@@ -223,12 +223,15 @@ public static class Runtime
         output.Flush();
     }
 
-    // The active object of that name that is drawn last (popups and later scenes are on top).
+    // The active object of that name that is drawn last (popups and later scenes are on top); "NAME#N" points
+    // at the Nth of them in the order `show` lists them, for the clones of a list (items of a menu).
     private static GameObject FindTarget(string name)
     {
+        int hash = name.LastIndexOf('#'), n = 0, count = 0;
+        if (hash > 0 && int.TryParse(name.Substring(hash + 1), out n)) name = name.Substring(0, hash);
         GameObject found = null;
-        foreach (var go in Engine.ActiveGameObjects()) if (go.name == name) found = go;
-        return found;
+        foreach (var go in Engine.ActiveGameObjects()) if (go.name == name && (n <= 0 || ++count <= n)) found = go;
+        return n > 0 && count < n ? null : found;
     }
 
     private static PointerEventData Pointer(GameObject go) => new PointerEventData(EventSystem.current)
