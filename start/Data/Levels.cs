@@ -1,7 +1,9 @@
-// The levels as data: the training level (the first level, played with TrainingTutorial) and one more, each
-// with its three difficulties. Their level scenes ("Level1", "Level2"), foundations, waves, towers, heroes
-// and enemies come with the gameplay part (which owns this file and BuildUnits).
+// The levels as data: the training level (the first level, played with TrainingTutorial) on one lane, and one
+// more on two lanes, each with its three difficulties and a few short waves of the grunt and the brute, so a
+// level is won in a couple of minutes. Their scenes ("Level1", "Level2") are start/Scenes/Levels.cs; a
+// spawn's lane is the name of a Lane object there.
 using App;
+using UnityEngine;
 
 namespace Start
 {
@@ -9,12 +11,34 @@ namespace Start
     {
         static partial void BuildLevels()
         {
-            trainingLevel = NewLevel("level1", "Level1", 0);
+            var pair = New<WaveFormation>("Pair", f => f.spacing = new Vector3(0.8f, 0, 0));
+            trainingLevel = NewLevel("level1", "Level1", 0, New<WaveStream>("level1_waves", s => s.waves = new[]
+            {
+                NewWave(NewSpawn(0, "Lane1", pair, 0, 0)),
+                NewWave(NewSpawn(2, "Lane1", pair, 0, 0), NewSpawn(3, "Lane1", null, 0)),
+                NewWave(NewSpawn(2, "Lane1", pair, 0, 1)),
+            }));
             levels.Add(trainingLevel);
-            levels.Add(NewLevel("level2", "Level2", 1));
+            levels.Add(NewLevel("level2", "Level2", 1, New<WaveStream>("level2_waves", s => s.waves = new[]
+            {
+                NewWave(NewSpawn(0, "Lane1", pair, 0, 0), NewSpawn(0, "Lane2", null, 0)),
+                NewWave(NewSpawn(2, "Lane1", null, 1), NewSpawn(3, "Lane2", pair, 0, 0)),
+                NewWave(NewSpawn(2, "Lane2", pair, 0, 1), NewSpawn(3, "Lane1", null, 1)),
+            })));
         }
 
-        static Level NewLevel(string id, string scene, int starsRequired) => New<Level>(id, level =>
+        static Wave NewWave(params WaveSpawn[] spawns) => new Wave { spawns = spawns };
+
+        // Enemies by their index in enemies, spawned together time seconds after the previous spawn
+        static WaveSpawn NewSpawn(float time, string lane, WaveFormation formation, params int[] units) => new WaveSpawn
+        {
+            time = time,
+            lane = lane,
+            formation = formation,
+            units = System.Array.ConvertAll(units, i => enemies[i]),
+        };
+
+        static Level NewLevel(string id, string scene, int starsRequired, WaveStream waves) => New<Level>(id, level =>
         {
             level.id = id;
             level.scene = scene;
@@ -23,9 +47,11 @@ namespace Start
                 level.difficulties.Add(new DifficultyParameters
                 {
                     life = 20 - 5 * d,
-                    resources = 100,
+                    resources = 100 - 20 * d,
                     packTier = (PackTier)d,
-                    waves = New<WaveStream>(id + "_waves_" + d),
+                    maxTowerLevel = 2,
+                    timeBetweenWaves = 10,
+                    waves = waves,
                 });
         });
     }

@@ -1,0 +1,148 @@
+using System.Linq;
+using App;
+using UnityEngine;
+using Xunit;
+using Object = UnityEngine.Object;
+
+namespace Game.Tests.Jobs
+{
+    // A level, started as the Loadout starts it: the level, difficulty and loadout chosen, then Gameplay. The
+    // tutorials are done, so none runs over it.
+    public class GameplayJobs : StartTest
+    {
+        Gameplay gameplay;
+
+        void Play(int heroes = 0)
+        {
+            RunUntilTitleReady();
+            Main.tutorials.SetAllComplete();
+            Main.data.level = Start.Assets.levels[1];
+            Main.data.difficulty = Level.Difficulty.easy;
+            Main.loadout.towers.Set(Start.Assets.towers.list.Take(4).ToList());
+            Main.loadout.heroes.Set(Start.Assets.heroes.list.Take(heroes).ToList());
+            Main.scenes.Change(Gameplay.SCENE, null, "Loading");
+            RunUntil(() => (gameplay = Object.FindObjectOfType<Gameplay>()) != null && gameplay.state == Gameplay.GameplayState.PLAY);
+            Run(1);
+        }
+
+        // Two taps on the wave indicator: the first shows the tooltip, the second calls the wave
+        void CallWave()
+        {
+            Click("WaveIndicator(Clone)");
+            Run(0.5f);
+            Click("WaveIndicator(Clone)");
+        }
+
+        static TowerFoundation Foundation(string name) => GameObject.Find(name).GetComponent<TowerFoundation>();
+
+        [Fact]
+        public void WavesWalkTheLanesTowersFightPickupsAndTheEndOfTheLaneChangeResourcesAndLife()
+        {
+            Play();
+            gameplay.SpawnTower(Foundation("TowerFoundation3"), Start.Assets.towers.list[0]);
+            CallWave();
+
+            RunUntil(() => Object.FindObjectOfType<ResourcePickup>() != null);
+            Assert.Equal(1, gameplay.data.result.killCount);
+            Type("drag Candy(Clone) 0 0");
+            Run(1);
+            Assert.Equal(90 + 3, gameplay.resources);
+            RunUntil(() => gameplay.life < 20);
+            Assert.Equal(19, gameplay.life);
+            Assert.Contains("text LifeCounterText: \"19\"", Screen());
+
+            Click("Pause");
+            Run(1);
+            Assert.Equal(0, Time.timeScale);
+            Click("Resume");
+            Click("SpeedButton");
+            Run(1);
+            Assert.Equal(2, Time.timeScale);
+
+            var zoom = Object.FindObjectOfType<CameraZoom>();
+            var camera = Object.FindObjectOfType<CameraMovement>();
+            float before = zoom.zoom;
+            Type("pinch 2");
+            Assert.True(zoom.zoom > before);
+            Type("drag - 0 -300");
+            Assert.True(camera.position.z < 0);
+            Click("TowerFoundation3"); // the camera centres on a foundation near the edges
+            Run(1);
+            Assert.True(camera.transform.position.x < -5);
+        }
+
+        [Fact]
+        public void EveryCannonAbilityAndCloseCombatDamagesAnEnemyInRange()
+        {
+            RunUntilTitleReady();
+            var units = Start.Assets.towers.list.Select(t => t.prefab).Concat(Start.Assets.heroes.list.Select(h => h.prefab)).ToList();
+            var enemies = units.Select((prefab, i) =>
+            {
+                var unit = Object.Instantiate(prefab, new Vector3(20 * i, 0, 0), Quaternion.identity);
+                var enemy = Object.Instantiate(Start.Assets.enemies[1], new Vector3(20 * i, 0, 1.2f), Quaternion.identity).GetComponent<Health>();
+                enemy.health.baseValue = 1000;
+                return enemy;
+            }).ToList();
+
+            Run(3);
+            Assert.All(enemies, enemy => Assert.True(enemy.Value < 1000, enemy.name));
+        }
+
+        [Fact]
+        public void ATowerIsBuiltUpgradedAndSoldFromItsFoundationsMenuOrTheMissingResourcesShow()
+        {
+            Play();
+            var foundation = Foundation("TowerFoundation1");
+            void Choose(int item)
+            {
+                Click("TowerFoundation1");
+                Click("Item(Clone)#" + item); // selects it
+                Click("Item(Clone)#" + item); // confirms it
+                Run(0.5f);
+            }
+
+            Choose(1);
+            Assert.Equal(Start.Assets.towers.list[0], foundation.tower.type);
+            Assert.Equal(90, gameplay.resources);
+            Choose(1);
+            Assert.Equal(1, foundation.tower.level);
+            Assert.Equal(80, gameplay.resources);
+            Choose(2);
+            Assert.True(foundation.tower == null);
+            Assert.Equal(100, gameplay.resources); // all refunded before the first wave
+
+            gameplay.resources = 5;
+            Choose(1);
+            Assert.True(foundation.tower == null);
+            Assert.Contains("text CalloutText: \"" + Term("hud_missing_resources") + "\"", Screen());
+        }
+
+        [Fact]
+        public void AWaveCalledEarlyGivesItsBonus()
+        {
+            Play();
+            CallWave();
+            RunUntil(() => gameplay.waveSpawner.waveIndex == 1 && gameplay.waveSpawner.Progress() > 0);
+
+            CallWave();
+            Run(0.5f);
+            Assert.InRange(gameplay.resources - 100, 15, 20); // the bonus shrinks as the countdown runs
+            Assert.Equal(2, gameplay.waveSpawner.waveIndex);
+            Assert.Equal(1, gameplay.data.result.wavesCalledEarly);
+        }
+
+        [Fact]
+        public void ATappedHeroIsSentToTheTappedPath()
+        {
+            Play(heroes: 1);
+            var hero = Object.FindObjectOfType<Hero>();
+            var path = GameObject.Find("Path3").transform.position;
+
+            Type("drag " + hero.name + " 0 0");
+            Type("drag Path3 0 0");
+            Run(4);
+            Assert.Equal(1, gameplay.data.result.teleport);
+            Assert.InRange(Vector3.Distance(hero.transform.position, path), 0, 1.5f);
+        }
+    }
+}
