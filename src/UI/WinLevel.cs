@@ -314,6 +314,7 @@ namespace UI {
                     watchOutro = false;
                     Hide();
                 });
+                return;
             }
 
             if (gameData.result.won) {
