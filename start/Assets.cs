@@ -216,10 +216,10 @@ namespace Start
                         });
                 });
                 packs.Add(pack);
-                if (p == 0) continue;
+                // Every pack has its store item (hard currency): a slot's speed-up is paid through it.
                 pack.storeItem = Item("pack_" + ids[p], Store.Currency.hard, new[] { 0, 30, 80, 150 }[p], Store.Resource.pack, 1, p - 1);
                 pack.storeItem.packRef = pack;
-                storeProducts.packs.Add(pack.storeItem);
+                if (p > 0) storeProducts.packs.Add(pack.storeItem);
             }
             loserPack = allSlotsFullPack = packs[0];
             dailyRewardPacks = new List<Pack> { packs[0], packs[1] };

@@ -98,7 +98,7 @@ namespace App
                         {
                             Debug.LogWarning("AchievementsSocial :: Progress State of "+localAchievement.id+" is different between online and local version. Set Highest Progress everywhere");
                             double highestProgress = onlineAchievement.percentCompleted > localProgress ? onlineAchievement.percentCompleted : localProgress;
-                            localAchievement.SetProgress((float)highestProgress, false);
+                            localAchievement.SetProgress((float)highestProgress * localAchievement.total / 100f, false);
                         }
                         break;
                     }

@@ -28,6 +28,9 @@ namespace App
 
         TutorialState current;
         bool tutorialLaunched;
+        // A menu tap raises onSectionChange twice (SetCurrentSection, then the snap's page change): no second
+        // launch while the tutorial scene of the first is loading.
+        bool launching;
 
         void Start()
         {
@@ -68,7 +71,7 @@ namespace App
 
         void OnSectionChange(HubSection section)
         {
-            if (current != null)
+            if (current != null || launching)
                 return;
 
             if (!packTutorial.isComplete)
@@ -163,11 +166,13 @@ namespace App
         void LaunchTutorial<T>(TutorialType tutorial) where T : TutorialState
         {
             tutorialLaunched = true;
+            launching = true;
             if (Hub.main != null)
                 Hub.main.Lock(true);
 
             scenes.Push(SCENE, result =>
             {
+                launching = false;
                 if (Hub.main != null)
                     Hub.main.Lock(false);
 

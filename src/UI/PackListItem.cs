@@ -58,6 +58,8 @@ namespace UI
 
 			if (image != null)
 				image.enabled = data != null;
+			if (title != null)
+				title.gameObject.SetActive(data != null);
 
 			UpdateContent();
 			UpdateStatus();

@@ -12,6 +12,8 @@ namespace UI
 
 		[Inject(false)]
 		private App.GameSocial social;
+		[Inject(false)]
+		private SaveManager saveManager;
 		public Button achievementButton;
 		public CanvasGroup achievementButtonGroup;
 
@@ -61,6 +63,7 @@ namespace UI
 		protected void OnConfirmDelete(bool confirmed, ConfirmPopup popup)
 		{
 			if (!confirmed) return;
+			saveManager.Clear();
 		}
 
 		public void OnSocialSignIn(bool success)

@@ -5,7 +5,8 @@
 // and the hub holds the preloader until then (hasOperations). The menu has a HubMenuButton per section in
 // the same order; the resources bar (MainResources) shows the wallet's coins and gems; HubStars the stars
 // on the level map; Settings and Help (HubHelp.Toggle) are buttons. HubCulling parks far sections under a
-// disabled canvas. The hub opens on the level map.
+// disabled canvas. The hub opens on the level map. Beside them: the daily mission and reward widgets, the hub's
+// achievements and their toaster (start/Scenes/Sections.cs), and its tutorials (start/Scenes/HubTutorials.cs).
 using LorvaTor.UI;
 using UI;
 using UnityEngine;
@@ -103,6 +104,51 @@ namespace Start
             hub.interactivityLock = Ui.Image(hub, "InteractivityLock");
             hub.interactivityLock.color = Color.clear;
             Fill(hub.interactivityLock.transform);
+
+            DailyMission(hub);
+            DailyReward(hub);
+            SectionScenes.HubAchievements(hub);
+            HubTutorialsScene.Add(hub);
+        }
+
+        // The daily mission widget (a tap selects it: the mission's popup, or the lock's information), its timer
+        // to the next mission, its image that calls for attention, and the mission's info button (shown while a
+        // mission is being played).
+        static void DailyMission(Hub hub)
+        {
+            var button = Ui.Button(hub, "DailyMission");
+            var mission = hub.dailyMission = button.gameObject.AddComponent<UI.DailyMission>();
+            button.onClick.AddPersistentListener(mission.Select);
+            mission.button = button;
+            mission.missionImage = Ui.Image(button, "MissionImage");
+            mission.missionImage.gameObject.AddComponent<ColorTweaks>();
+            mission.selectText = Ui.Label(button, "MissionSelect", "mission_select").gameObject;
+            mission.timerView = Ui.Add<TimerView>(button, "MissionTimer");
+            mission.timerView.text = mission.timerView.gameObject.AddComponent<Text>();
+            mission.packImageHolder = Ui.Panel(button, "MissionPack").gameObject;
+            mission.packImage = Ui.Image(mission.packImageHolder.transform, "MissionPackImage");
+            mission.noConnectionCalloutPrefab = Assets.noConnectionCallout;
+            mission.alertClip = Assets.Clip("mission_alert");
+            var info = Ui.Button(hub, "MissionInfo", null, "mission_info").gameObject.AddComponent<MissionInfoButton>();
+            info.button = info.GetComponent<Button>();
+        }
+
+        // The daily reward widget: a tap collects the gift (Collect, proposing the video for another one), or tells
+        // when it comes; the gift's image jumps while it is ready, else its TimerView counts down; the pack given
+        // shows in its holder.
+        static void DailyReward(Hub hub)
+        {
+            var button = Ui.Button(hub, "DailyReward");
+            var reward = hub.dailyRewards = button.gameObject.AddComponent<UI.DailyReward>();
+            button.onClick.AddPersistentListener(reward, "Collect", true);
+            reward.button = button;
+            reward.giftImage = Ui.Image(button, "GiftImage");
+            reward.collectText = Ui.Label(button, "GiftCollect", "daily_collect").gameObject;
+            reward.timerView = Ui.Add<TimerView>(button, "GiftTimer");
+            reward.timerView.text = reward.timerView.gameObject.AddComponent<Text>();
+            reward.packImageHolder = Ui.Panel(button, "GiftPack").gameObject;
+            reward.packImage = Ui.Image(reward.packImageHolder.transform, "GiftPackImage");
+            reward.noConnectionCalloutPrefab = Assets.noConnectionCallout;
         }
 
         /// <summary>Stretches a UI object over its parent.</summary>

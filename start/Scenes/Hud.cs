@@ -53,6 +53,7 @@ namespace Start
             hud.circleMenu = CircleMenu(hud);
             hud.unitInfo = UnitInfo(hud);
             hud.heroMenu = Ui.Add<HeroMenu>(hud, "HeroMenu");
+            SectionScenes.Toaster(hud);
 
             hud.interactivity = Ui.Add<HudInteractivity>(hud, "Interactivity");
             var towerMenu = hud.interactivity.towerMenu = Ui.Add<TowerMenu>(hud.interactivity, "TowerMenu");

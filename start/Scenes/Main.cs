@@ -38,13 +38,14 @@ namespace Start
 
             main.social = go.AddComponent<GameSocial>();
             go.AddComponent<PlayServices>();
-            go.AddComponent<AchievementsSocial>();
+            Assets.Set(go.AddComponent<AchievementsSocial>(), "resolveAchievementsOnLoad", true);
             main.analytics = go.AddComponent<GameAnalytics>();
             main.localization = go.AddComponent<App.Localization>();
             main.localization.source = terms;
             main.notifications = go.AddComponent<Notification>();
             main.tapjoyIntegration = go.AddComponent<TapjoyIntegration>();
             main.tapjoyPlacements = main.tapjoyIntegration.placements = go.AddComponent<TapjoyPlacements>();
+            main.tapjoyPlacements.connectionCalloutPrefab = Assets.noConnectionCallout;
             main.tapjoyIntegration.currency = go.AddComponent<TapjoyCurrency>();
             main.tapjoyIntegration.trackPurchase = go.AddComponent<TapjoyTrackPurchase>();
             main.tapjoyIntegration.adsLimiter = go.AddComponent<TapjoyAdsLimiter>();
@@ -89,8 +90,10 @@ namespace Start
             main.dailyRewardManager = go.AddComponent<DailyRewardManager>();
             main.dailyRewardManager.packs = Assets.dailyRewardPacks;
             main.dailyRewardManager.rewardsAchievement = Assets.rewardsAchievement;
+            main.dailyRewardManager.notBeforeLevel = Assets.levels.Count;
             main.missionManager = go.AddComponent<MissionManager>();
             main.missionManager.missions = Assets.missions;
+            main.missionManager.notBeforeLevel = Assets.levels.Count;
             main.tutorials = go.AddComponent<TutorialManager>();
             main.tutorials.types = Assets.tutorials;
             go.AddComponent<DeviceControls>();

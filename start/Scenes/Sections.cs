@@ -1,13 +1,15 @@
 // The hub's five section scenes, as the hub's HubSectionContainers name them. Each is a SceneController
 // root with one child, the section's HubSection, which the hub takes in: its vertical scroll view and the
 // section's lists with their (inactive) templates, which the code clones.
-// - Shop: three ShopLists (packs, gems, coins) over the store's products, a ShopListItem template each.
+// - Shop: three ShopLists (packs, gems, coins) over the store's products, a ShopListItem template each,
+//   the sparkles' renderer over a bought item and the "no connection" callout.
 // - Packs: a PackListItem template per pack slot, its footers by status (empty, waiting, idle, ready;
 //   the idle one third, as PackTutorial takes it) and the timer of the unlocking pack.
 // - LevelSelect: one LevelSelectMap with a LevelSelectButton per level of Assets.levels ("Level1", ...)
 //   and the template of the dots of the path between them.
 // - Workshop: a WorkshopListItem card template, cloned under Heroes and Towers (named by the unit's id).
-// - Achievements: the AchievementList with its AchievementListItem template.
+// - Achievements: the AchievementList with its AchievementListItem template; beside it the hub's achievement
+//   parts: HubAchievements and the AchievementToaster.
 using App;
 using LorvaTor;
 using UI;
@@ -36,17 +38,30 @@ namespace Start
         static void BuildShop()
         {
             var shop = Section<Shop>("Shop", "ShopPage");
-            shop.packs = Offers(shop.container, "PackOffers", ShopList.ListType.packs);
-            shop.hard = Offers(shop.container, "GemOffers", ShopList.ListType.hard);
-            shop.soft = Offers(shop.container, "CoinOffers", ShopList.ListType.soft);
+            // The sparkles over a bought item: a renderer of the effects' camera, its spawner, for a second.
+            var camera = new GameObject("ShopVfxCamera").AddComponent<Camera>();
+            camera.gameObject.AddComponent<VfxSpawner>();
+            var vfx = Ui.Add<VfxRenderer>(shop.container, "BuyVfx");
+            vfx.image = vfx.gameObject.AddComponent<RawImage>();
+            vfx.source = camera;
+            vfx.duration = 1;
+            var sparkles = Ui.Object(vfx, "Sparkles");
+            sparkles.SetActive(false);
+            vfx.vfx = new Vfx { prefab = sparkles };
+            shop.packs = Offers(shop.container, "PackOffers", ShopList.ListType.packs, vfx);
+            shop.hard = Offers(shop.container, "GemOffers", ShopList.ListType.hard, vfx);
+            shop.soft = Offers(shop.container, "CoinOffers", ShopList.ListType.soft, vfx);
         }
 
-        static ShopList Offers(Component parent, string name, ShopList.ListType type)
+        static ShopList Offers(Component parent, string name, ShopList.ListType type, VfxRenderer vfx)
         {
             var list = Ui.Add<ShopList>(parent, name);
             list.type = type;
             list.dataSource = Assets.storeProducts;
             list.title = Ui.Label(list, name + "Title");
+            list.vfxRenderer = vfx;
+            list.buyVfx = vfx.vfx;
+            list.connectionCalloutPrefab = Assets.noConnectionCallout;
             var item = Ui.Image(Ui.Panel(list, "Items"), "Item").gameObject.AddComponent<ShopListItem>();
             item.gameObject.SetActive(false);
             item.title = Ui.Label(item, "Title");
@@ -55,6 +70,8 @@ namespace Start
             item.currencyImage = Hidden(Ui.Image(item, "CurrencyImage"));
             item.videoImage = Hidden(Ui.Image(item, "VideoImage"));
             item.valueText = Ui.Text(item, "Value");
+            item.valueColor = new Color(0.55f, 0.95f, 0.22f);
+            item.unaffordableColor = new Color(0.9f, 0.2f, 0.2f);
             var buy = Ui.Button(item, "Buy");
             item.footers.buy = (RectTransform)buy.transform;
             item.counter = HubScene.Counter(buy, "Price", "PriceAmount", App.Store.Resource.hard);
@@ -79,6 +96,7 @@ namespace Start
             slot.timerView.text = slot.timerView.gameObject.AddComponent<Text>();
             slot.counter = HubScene.Counter(slot.footers.waiting, "SpeedUpPrice", "SpeedUpAmount", App.Store.Resource.hard);
             packs.itemPrefab = slot;
+            packs.connectionCalloutPrefab = Assets.noConnectionCallout;
         }
 
         static RectTransform Footer(Component parent, string name, string term)
@@ -157,6 +175,34 @@ namespace Start
             footers.inProgressCounter = Ui.Add<ProgressCounter>(footers.inProgress, "Progress");
             footers.inProgressCounter.counter = footers.inProgressCounter.gameObject.AddComponent<Text>();
             footers.completed = (RectTransform)Ui.Label(item, "Completed", "achievement_completed").transform;
+        }
+
+        /// <summary>
+        /// The hub's achievement parts: HubAchievements (packs opened, daily rewards taken) and the toaster.
+        /// </summary>
+        public static void HubAchievements(Component hub)
+        {
+            var achievements = hub.gameObject.AddComponent<HubAchievements>();
+            achievements.openXPacks = Assets.achievements.achievements.Find(a => a.name == "openXPacks");
+            achievements.getXDailyRewards = Assets.achievements.achievements.Find(a => a.name == "getXDailyRewards");
+            Toaster(hub);
+        }
+
+        /// <summary>
+        /// The toast of a completed achievement or step (AchievementToaster, which hides itself until one comes):
+        /// "Achievement unlocked!", its title, icon and three stars.
+        /// </summary>
+        public static AchievementToaster Toaster(Component parent)
+        {
+            var toaster = Ui.Add<AchievementToaster>(parent, "AchievementToaster");
+            toaster.gameObject.AddComponent<CanvasGroup>(); // what its slide fades
+            toaster.container = Ui.Panel(toaster, "ToastContainer");
+            Ui.Label(toaster.container, "ToastHeader", "achievement_get");
+            toaster.title = Ui.Label(toaster.container, "ToastTitle");
+            toaster.icon = Ui.Image(toaster.container, "ToastIcon");
+            toaster.iconOverlay = Ui.Image(toaster.container, "ToastIconOverlay");
+            toaster.starImages = new[] { Ui.Image(toaster.container, "ToastStar1"), Ui.Image(toaster.container, "ToastStar2"), Ui.Image(toaster.container, "ToastStar3") };
+            return toaster;
         }
 
         static T Hidden<T>(T component) where T : Component

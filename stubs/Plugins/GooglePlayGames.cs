@@ -36,8 +36,10 @@ namespace GooglePlayGames
 
         public static PlayGamesPlatform Activate() => Instance;
 
+        // Signs the player out of the sign-in that Social's stand-in holds, as the plug-in signs its local user out.
         public void SignOut()
         {
+            if (Social.localUser is UnityEngine.SocialPlatforms.Impl.LocalUser user) user.m_Authenticated = false;
             if (DebugLogEnabled) Debug.Log("Google Play Games: signed out");
         }
     }

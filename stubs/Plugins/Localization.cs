@@ -1,6 +1,7 @@
 // Stand-in for the I2 Localization plug-in (I2.Loc; not on this machine): a LanguageSource holds the English
 // text of each term, LocalizationManager answers translations from the sources, and Localize writes the
-// translation of its term into the UnityEngine.UI.Text beside it (when enabled, and at each SetTerm).
+// translation of its term into the UnityEngine.UI.Text beside it (at each SetTerm, and when enabled in another
+// language than the one it last wrote).
 //
 // The terms file that LanguageSource.Load reads (the start ships it): UTF-8 text, one term a line,
 //     key<TAB>English text
@@ -94,14 +95,22 @@ namespace I2.Loc
             OnLocalize();
         }
 
-        void OnEnable() => OnLocalize();
+        string localizedIn; // the language of the translation written last
+
+        // Enabled again, it writes its translation only when the language has changed since.
+        void OnEnable()
+        {
+            if (localizedIn != LocalizationManager.CurrentLanguage) OnLocalize();
+        }
 
         public void OnLocalize()
         {
             var text = GetComponent<Text>();
             if (string.IsNullOrEmpty(mTerm) || text == null) return;
             var translation = LocalizationManager.GetTermTranslation(mTerm);
-            if (translation.Length > 0) text.text = translation;
+            if (translation.Length == 0) return;
+            text.text = translation;
+            localizedIn = LocalizationManager.CurrentLanguage;
         }
     }
 }

@@ -2,7 +2,8 @@
 // does when the app starts, it connects on its own once someone listens for the connection (or on Connect).
 // A placement's content is there 0.5 s (unscaled) after RequestContent; ShowContent shows it, reports the
 // video started, and 2 s later the video complete, then the content dismissed. The currency is a balance
-// kept in memory. User id, actions and purchases are logged. Runtime.Reset forgets it all.
+// kept in memory. The connection, placements' requests and shows, user id, actions and purchases are logged.
+// Runtime.Reset forgets it all.
 using System;
 using StandInPlugins;
 using UnityEngine;
@@ -56,6 +57,7 @@ namespace TapjoyUnity
             {
                 if (IsConnected) return;
                 IsConnected = true;
+                Debug.Log("Tapjoy: connected");
                 connectSuccess?.Invoke();
             });
         }
@@ -124,6 +126,7 @@ namespace TapjoyUnity
 
         public void RequestContent()
         {
+            Debug.Log("Tapjoy: placement " + name + " requested");
             Later.Run(RequestDelay, () =>
             {
                 available = true;
@@ -137,6 +140,7 @@ namespace TapjoyUnity
             if (!available || showing) return;
             available = false;
             showing = true;
+            Debug.Log("Tapjoy: placement " + name + " shown");
             Later.Run(0, () =>
             {
                 OnContentShow?.Invoke(this);

@@ -1,6 +1,8 @@
 // Stand-in for Unity's UnityEngine.Application (the engine is not on this machine): the device is an Android
-// phone with a reachable network; persistentDataPath comes from the environment variable GAME_DATA_DIR
-// (default: a folder under the user's home); OpenURL prints the URL; Quit ends the stand-in's run loop.
+// phone with a reachable network, or the platform that the environment variable GAME_PLATFORM names (a
+// RuntimePlatform name, e.g. LinuxEditor; isEditor for the *Editor ones); persistentDataPath comes from the
+// environment variable GAME_DATA_DIR (default: a folder under the user's home); OpenURL prints the URL; Quit
+// ends the stand-in's run loop.
 using System;
 using System.IO;
 using UnityEngine.StandIn;
@@ -29,8 +31,9 @@ public class Application
         }
     }
 
-    public static RuntimePlatform platform => RuntimePlatform.Android;
-    public static bool isEditor => false;
+    public static RuntimePlatform platform =>
+        Enum.TryParse(Environment.GetEnvironmentVariable("GAME_PLATFORM"), true, out RuntimePlatform p) ? p : RuntimePlatform.Android;
+    public static bool isEditor => platform.ToString().EndsWith("Editor");
     public static bool isPlaying => true;
     public static string version => "1.0";
     public static string bundleIdentifier => "com.lorvator.sourtowers";

@@ -82,7 +82,9 @@ public abstract class UnityEventBase
             if (pc.call != null) Run(pc.call, args);
             else InvokeByName(pc, args);
         }
-        foreach (var call in runtimeCalls.ToArray()) Run(call, args);
+        // A listener of a destroyed object is skipped, as Unity's invokable calls skip it.
+        foreach (var call in runtimeCalls.ToArray())
+            if (!(call.Target is Object target) || Object.IsAlive(target)) Run(call, args);
     }
 
     private static void Run(Delegate call, object[] args)

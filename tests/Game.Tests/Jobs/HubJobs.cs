@@ -7,14 +7,14 @@ using Xunit;
 
 namespace Game.Tests.Jobs
 {
-    // The hub, the level map and the loadout, as the player reaches them: the training done, Play on the title.
+    // The hub, the level map and the loadout, as the player reaches them: the tutorials done, Play on the title.
     public class HubJobs : StartTest
     {
         public HubJobs()
         {
             Runtime.RegisterScene("Gameplay", () => new GameObject("Gameplay"));
             RunUntilTitleReady();
-            Main.tutorials.SetComplete(Start.Assets.Tutorial("TrainingTutorial"));
+            Main.tutorials.SetAllComplete(); // the training and the hub tutorials done
             Main.data.introWatched = true;
             Click("Play");
             RunUntil(() => Hub.main != null && Hub.main.currentSection != null && !Main.scenes.HasInstance("Loading"));

@@ -1,6 +1,6 @@
 // Stand-in for the part of Unity that runs the game (the engine is not on this machine): the frame loop with
 // a fixed step, scene builders by name, a fresh world for tests, and the typed commands that are the
-// stand-in's input device and screen (wait, click, drag, pinch, key, show, quit).
+// stand-in's input device and screen (wait, click, drag, pinch, key, pause, show, quit).
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -138,6 +138,10 @@ public static class Runtime
                     Input.Press(key);
                     Frame();
                     break;
+                case "pause": // the phone sends the app to the background (on) or brings it back (off)
+                    if (parts.Length < 2 || parts[1] != "on" && parts[1] != "off") throw new FormatException("pause on|off");
+                    Pause(parts[1] == "on");
+                    break;
                 case "show":
                     Show(output);
                     break;
@@ -145,7 +149,7 @@ public static class Runtime
                     Application.Quit();
                     return false;
                 default:
-                    output.WriteLine("unknown command: " + line.Trim() + " (commands: wait S, click NAME, drag NAME DX DY, pinch F, key escape, show, quit)");
+                    output.WriteLine("unknown command: " + line.Trim() + " (commands: wait S, click NAME, drag NAME DX DY, pinch F, key escape, pause on|off, show, quit)");
                     break;
             }
         }
