@@ -1,6 +1,7 @@
 // The levels as data: the training level (the first level, played with TrainingTutorial) on one lane, and one
 // more on two lanes, each with its three difficulties and a few short waves of the grunt and the brute, so a
-// level is won in a couple of minutes. Their scenes ("Level1", "Level2") are start/Scenes/Levels.cs; a
+// level is won in a couple of minutes; the second is lost when nothing stops its enemies (their lives add up
+// to more than its own). Their scenes ("Level1", "Level2") are start/Scenes/Levels.cs; a
 // spawn's lane is the name of a Lane object there.
 using App;
 using UnityEngine;
@@ -12,14 +13,14 @@ namespace Start
         static partial void BuildLevels()
         {
             var pair = New<WaveFormation>("Pair", f => f.spacing = new Vector3(0.8f, 0, 0));
-            trainingLevel = NewLevel("level1", "Level1", 0, New<WaveStream>("level1_waves", s => s.waves = new[]
+            trainingLevel = NewLevel("level1", "Level1", 0, 20, New<WaveStream>("level1_waves", s => s.waves = new[]
             {
                 NewWave(NewSpawn(0, "Lane1", pair, 0, 0)),
                 NewWave(NewSpawn(2, "Lane1", pair, 0, 0), NewSpawn(3, "Lane1", null, 0)),
                 NewWave(NewSpawn(2, "Lane1", pair, 0, 1)),
             }));
             levels.Add(trainingLevel);
-            levels.Add(NewLevel("level2", "Level2", 1, New<WaveStream>("level2_waves", s => s.waves = new[]
+            levels.Add(NewLevel("level2", "Level2", 1, 10, New<WaveStream>("level2_waves", s => s.waves = new[]
             {
                 NewWave(NewSpawn(0, "Lane1", pair, 0, 0), NewSpawn(0, "Lane2", null, 0)),
                 NewWave(NewSpawn(2, "Lane1", null, 1), NewSpawn(3, "Lane2", pair, 0, 0)),
@@ -38,7 +39,7 @@ namespace Start
             units = System.Array.ConvertAll(units, i => enemies[i]),
         };
 
-        static Level NewLevel(string id, string scene, int starsRequired, WaveStream waves) => New<Level>(id, level =>
+        static Level NewLevel(string id, string scene, int starsRequired, int life, WaveStream waves) => New<Level>(id, level =>
         {
             level.id = id;
             level.scene = scene;
@@ -46,7 +47,7 @@ namespace Start
             for (int d = 0; d < 3; d++)
                 level.difficulties.Add(new DifficultyParameters
                 {
-                    life = 20 - 5 * d,
+                    life = life - life / 4 * d,
                     resources = 100 - 20 * d,
                     packTier = (PackTier)d,
                     maxTowerLevel = 2,

@@ -47,9 +47,9 @@ namespace Game.Tests.Jobs
             Type("drag Candy(Clone) 0 0");
             Run(1);
             Assert.Equal(90 + 3, gameplay.resources);
-            RunUntil(() => gameplay.life < 20);
-            Assert.Equal(19, gameplay.life);
-            Assert.Contains("text LifeCounterText: \"19\"", Screen());
+            RunUntil(() => gameplay.life < 10);
+            Assert.Equal(9, gameplay.life);
+            Assert.Contains("text LifeCounterText: \"9\"", Screen());
 
             Click("Pause");
             Run(1);

@@ -128,11 +128,10 @@ namespace Game.Tests.Jobs
             Assert.True(Complete("levelUp"));
         }
 
-        // The level is lost: the last enemy of the first wave takes the last life
+        // The level is lost: with no tower built, the enemies of the final level take more lives than it has
         void Lose()
         {
-            Play(Training);
-            gameplay.life = 1;
+            Play(Final, 0, "hero", "aura", "levelUp");
             Click("WaveIndicator(Clone)");
             Run(0.5f);
             Click("WaveIndicator(Clone)");
