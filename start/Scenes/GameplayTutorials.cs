@@ -41,6 +41,12 @@ namespace Start
             scene.heroMoveLevel1 = Point("HeroMoveLevel1", HeroMoveLevel1);
             scene.heroMoveLevel2 = Point("HeroMoveLevel2", HeroMoveLevel2);
 
+            Overlay(scene);
+        }
+
+        // The 2D layers that the hub's tutorial overlay has too: spotlight, tap-anywhere overlay, triggers, dialog
+        internal static void Overlay(TutorialScene scene)
+        {
             var spot = Ui.Group(scene, "Spotlight");
             spot.alpha = 0;
             scene.spot = spot.gameObject.AddComponent<TutorialSpot>();

@@ -32,41 +32,11 @@ namespace Start
         {
             var scene = Ui.Root<TutorialScene>(App.HubTutorials.SCENE, 20);
 
-            var spot = Ui.Group(scene, "Spotlight");
-            spot.alpha = 0;
-            scene.spot = spot.gameObject.AddComponent<TutorialSpot>();
-            scene.spot.overlay = spot;
-            scene.spot.hole = Ui.Panel(spot, "Hole").Size(200, 200);
-            scene.spot.center = Ui.Image(scene.spot.hole, "Center");
-            spot.gameObject.SetActive(false);
+            GameplayTutorialsScene.Overlay(scene);
 
             scene.levelSelectDemo = Ui.Group(scene, "LevelSelectDemo");
             Ui.Label(scene.levelSelectDemo, "LevelSelectDemoText", "Tutorial/tuto_level_select_demo");
             scene.levelSelectDemo.gameObject.SetActive(false);
-
-            scene.overlayButton = Ui.Add<LorvaTor.UI.PointerListener>(scene, "TutorialOverlay");
-            scene.overlayButton.gameObject.AddComponent<UnityEngine.UI.Image>().color = Color.clear;
-            scene.overlayButton.gameObject.SetActive(false);
-
-            scene.trigger_box = Trigger(scene, "TriggerBox", 120, 120);
-            scene.trigger_wide = Trigger(scene, "TriggerWide", 400, 120);
-            scene.trigger_big = Trigger(scene, "TriggerBig", 300, 300);
-
-            var dialog = scene.dialog = Ui.Add<DialogBox>(scene, "Dialog");
-            dialog.character = Ui.Image(dialog, "Character");
-            dialog.button = Ui.Button(dialog, "Bubble");
-            dialog.button.gameObject.AddComponent<ButtonEffects>();
-            dialog.text = Ui.Label(dialog.button, "DialogText");
-            dialog.nextIndicator = Ui.Image(dialog.button, "Next").gameObject;
-        }
-
-        static UnityEngine.UI.Button Trigger(TutorialScene scene, string name, float width, float height)
-        {
-            var trigger = Ui.Button(scene, name);
-            ((RectTransform)trigger.transform).Size(width, height);
-            trigger.GetComponent<UnityEngine.UI.Image>().color = Color.clear;
-            trigger.gameObject.SetActive(false);
-            return trigger;
         }
     }
 }
