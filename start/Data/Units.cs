@@ -5,8 +5,8 @@
 //   and the animator event handler on the root, whose Attack clip sends Shoot (the handler calls the
 //   ability's OnAnimationAttackEvent); on the Turret the TargetFollower and the Cannon;
 // - a hero: the Hero with its HeroState, TargetManager (guarding the point its Range child marks),
-//   TargetFollower, close-combat attack (the kid's Attack clip sends Attack to its event handler), teleport,
-//   movement and aura, and a collider that takes the player's taps;
+//   TargetFollower, close-combat attack (the kid's Attack clip sends Attack to its event handler; at its end
+//   the animators go back to Idle), teleport, movement and aura, and a collider that takes the player's taps;
 // - an enemy: LaneFollower, Health, Target, Enemy with its EnemyType, ResourceDropper and a collider.
 // Every Stat of a unit gets the StatType named after its field (term "Stats/stat_" + id). The Hud's own
 // prefabs (wave indicator, range circle) are made here too, as data is made before any scene loads.
@@ -185,13 +185,17 @@ namespace Start
         static HeroType NewHero<T>(string id, bool boost, Action<T> set) where T : CloseCombatAbility
         {
             var root = Prefabs.New("Hero_" + id);
+            var state = root.AddComponent<HeroState>(); // first, so its Update reads the animator before the Hero's
             var hero = root.AddComponent<Hero>();
             var kid = Part(root, "Kid", 0, 0.5f).gameObject;
-            hero.state = root.AddComponent<HeroState>();
+            hero.state = state;
             hero.state.kidAnimator = kid.AddComponent<Animator>();
             hero.state.accessoriesAnimator = Part(root, "Accessories", 0, 0.5f).gameObject.AddComponent<Animator>();
-            hero.state.kidAnimator.Play("Idle");
-            hero.state.accessoriesAnimator.Play("Idle");
+            foreach (var animator in new[] { hero.state.kidAnimator, hero.state.accessoriesAnimator })
+            {
+                animator.Play("Idle");
+                animator.AddStateExit("Attack", 0.8f, "Idle", "attackSpeed"); // the one-shot attack clip, then back to Idle
+            }
             hero.targetManager = root.AddComponent<TargetManager>();
             var range = Part(root, "Range").gameObject.AddComponent<SphereCollider>();
             range.enabled = false;

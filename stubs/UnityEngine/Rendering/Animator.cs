@@ -4,6 +4,9 @@
 // does so at once). AddAnimationEvent is the stand-in's one extra: it gives the animator the animation events
 // that its clips had in Unity, and after each entry into the state of that trigger the animator sends the
 // method to its GameObject once the delay has passed in scaled time (times the animator's speed).
+// AddStateExit is the other: a state whose clip has that length leaves for the next state when the clip has
+// ended, as an exit-time transition does (in scaled time, times the animator's speed and the state's speed
+// parameter where the code sets one).
 using System;
 using System.Collections.Generic;
 using System.Text;
@@ -69,6 +72,15 @@ namespace UnityEngine
             public string methodName;
         }
 
+        [Serializable]
+        class StateExit
+        {
+            public int state;
+            public float length;
+            public int next;
+            public int speedParameter;
+        }
+
         class PendingEvent
         {
             public float remaining;
@@ -79,6 +91,8 @@ namespace UnityEngine
         [SerializeField] float m_Speed = 1f;
         [SerializeField] int m_StateHash;
         [SerializeField] List<AnimationEventEntry> m_Events = new List<AnimationEventEntry>();
+        [SerializeField] List<StateExit> m_Exits = new List<StateExit>();
+        float m_StateTime;
 
         readonly Dictionary<int, float> m_Floats = new Dictionary<int, float>();
         readonly Dictionary<int, int> m_Ints = new Dictionary<int, int>();
@@ -158,9 +172,13 @@ namespace UnityEngine
         public void AddAnimationEvent(string trigger, float delay, string methodName)
             => m_Events.Add(new AnimationEventEntry { trigger = StringToHash(trigger), delay = delay, methodName = methodName });
 
+        public void AddStateExit(string state, float length, string next, string speedParameter = null)
+            => m_Exits.Add(new StateExit { state = StringToHash(state), length = length, next = StringToHash(next), speedParameter = speedParameter == null ? 0 : StringToHash(speedParameter) });
+
         void Enter(int stateHash)
         {
             m_StateHash = stateHash;
+            m_StateTime = 0f;
             m_Pending.Clear();
             foreach (AnimationEventEntry e in m_Events)
                 if (e.trigger == stateHash) m_Pending.Add(new PendingEvent { remaining = e.delay, methodName = e.methodName });
@@ -173,7 +191,8 @@ namespace UnityEngine
                 if (animator != null && animator.isActiveAndEnabled) animator.Step(deltaTime);
         }
 
-        // One animator update: the last trigger set is taken, then the events that are due are sent in order.
+        // One animator update: the last trigger set is taken, then the events that are due are sent in order,
+        // then a state whose clip has ended is left.
         void Step(float deltaTime)
         {
             if (m_Triggers.Count > 0)
@@ -182,8 +201,18 @@ namespace UnityEngine
                 m_Triggers.RemoveAt(m_Triggers.Count - 1);
                 Enter(trigger);
             }
+            int state = m_StateHash;
+            SendDueEvents(deltaTime * m_Speed);
+            if (this == null || m_StateHash != state) return;
+            StateExit exit = m_Exits.Find(e => e.state == state);
+            if (exit == null) return;
+            m_StateTime += deltaTime * m_Speed * (m_Floats.TryGetValue(exit.speedParameter, out float speed) ? speed : 1f);
+            if (m_StateTime >= exit.length) Enter(exit.next);
+        }
+
+        void SendDueEvents(float step)
+        {
             if (m_Pending.Count == 0) return;
-            float step = deltaTime * m_Speed;
             var due = new List<PendingEvent>();
             foreach (PendingEvent e in m_Pending)
             {

@@ -144,5 +144,19 @@ namespace Game.Tests.Jobs
             Assert.Equal(1, gameplay.data.result.teleport);
             Assert.InRange(Vector3.Distance(hero.transform.position, path), 0, 1.5f);
         }
+
+        // Its attack clip ends and it goes back to Idle, so it strikes again and follows the enemies in its range
+        [Fact]
+        public void AHeroFightsOnAndKillsTheEnemiesOfItsLane()
+        {
+            Play(heroes: 1);
+            var hero = Object.FindObjectOfType<Hero>();
+            Type("drag " + hero.name + " 0 0");
+            Type("drag Path1 0 0");
+            Run(2);
+            CallWave();
+            Run(30);
+            Assert.True(gameplay.data.result.unitKills.TryGetValue(hero.type, out int kills) && kills > 0);
+        }
     }
 }
