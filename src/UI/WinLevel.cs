@@ -88,7 +88,7 @@ namespace UI {
         protected override void Start() {
             base.Start();
 
-            if (gameData.level == finalLevel && finalLevel.difficulties[0].state.pastStars <= 0)
+            if (gameData.result.won && gameData.level == finalLevel && finalLevel.difficulties[0].state.pastStars <= 0)
                 watchOutro = true;
 
             GameResult result = gameData.result;

@@ -41,16 +41,18 @@ namespace DG.Tweening
         public static Sequence AppendInterval(this Sequence s, float interval) => s.Place(s.duration + interval, null, () => { });
     }
 
+    // The controls on a tween: each returns quietly on a null tween, as DOTween's do.
     public static class TweenExtensions
     {
-        public static void Kill(this Tween t, bool complete = false) => t.Kill(complete);
-        public static void Complete(this Tween t) => t.Complete();
-        public static T Play<T>(this T t) where T : Tween { t.playing = true; return t; }
-        public static T Pause<T>(this T t) where T : Tween { t.playing = false; return t; }
+        public static void Kill(this Tween t, bool complete = false) => t?.Kill(complete);
+        public static void Complete(this Tween t) => t?.Complete();
+        public static T Play<T>(this T t) where T : Tween { if (t != null) t.playing = true; return t; }
+        public static T Pause<T>(this T t) where T : Tween { if (t != null) t.playing = false; return t; }
 
         /// <summary>Back to the start values, paused.</summary>
         public static void Rewind(this Tween t, bool includeDelay = true)
         {
+            if (t == null) return;
             t.Rewind(includeDelay);
             t.playing = false;
         }
@@ -58,6 +60,7 @@ namespace DG.Tweening
         /// <summary>To the given time (delay excluded), with no callbacks on the way.</summary>
         public static void Goto(this Tween t, float to, bool andPlay = false)
         {
+            if (t == null) return;
             t.delayElapsed = t.delay;
             t.Seek(to, false);
             t.playing = andPlay;

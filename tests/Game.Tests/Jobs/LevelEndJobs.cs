@@ -22,9 +22,13 @@ namespace Game.Tests.Jobs
         static bool Complete(string tutorial) => Main.tutorials.GetById(tutorial).isComplete;
 
         // A level started as the Loadout starts it, once the training and the given tutorials are done
-        void Play(Level level, int heroes = 0, params string[] tutorialsDone)
+        void Play(Level level, int heroes = 0, params string[] tutorialsDone) => Play(level, null, heroes, tutorialsDone);
+
+        // The same for a mission accepted as its popup's StartMission accepts it
+        void Play(Level level, MissionAsset mission, int heroes = 0, params string[] tutorialsDone)
         {
             RunUntilTitleReady();
+            if (mission != null) Main.missionManager.AcceptMission(mission);
             foreach (var id in tutorialsDone.Append("training")) Main.tutorials.SetComplete(Main.tutorials.GetById(id));
             Main.data.level = level;
             Main.data.difficulty = Level.Difficulty.easy;
@@ -129,9 +133,9 @@ namespace Game.Tests.Jobs
         }
 
         // The level is lost: with no tower built, the enemies of the final level take more lives than it has
-        void Lose()
+        void Lose(MissionAsset mission = null)
         {
-            Play(Final, 0, "hero", "aura", "levelUp");
+            Play(Final, mission, 0, "hero", "aura", "levelUp");
             Click("WaveIndicator(Clone)");
             Run(0.5f);
             Click("WaveIndicator(Clone)");
@@ -160,14 +164,22 @@ namespace Game.Tests.Jobs
             Assert.False(Loaded("WinChancePopup"));
         }
 
-        [Fact]
-        public void LastChanceCancelledShowsTheDefeat()
+        // The defeat, or the mission failed, then Continue to the Hub (no outro: the final level is not won)
+        [Theory]
+        [InlineData(false, "win_fail")]
+        [InlineData(true, "win_fail_mission")]
+        public void LastChanceCancelledShowsTheDefeatThenContinueGoesToTheHub(bool mission, string title)
         {
-            Lose();
+            Lose(mission ? Start.Assets.missions[0] : null);
             Click("Cancel");
             RunUntil(() => Top == "WinLevel");
             Run(1);
-            Assert.Contains("text Title: \"" + Term("win_fail") + "\"", Screen());
+            Assert.Contains("text Title: \"" + Term(title) + "\"", Screen());
+            Run(5);
+            Click("Continue");
+            Run(1);
+            Assert.False(Loaded("Story"));
+            RunUntil(() => Loaded("Hub"));
         }
 
         [Fact]
