@@ -18,7 +18,7 @@ namespace UI
 
         void OnHideHelp(HubSection hubSection)
         {
-            if (!isVisible)
+            if (isVisible)
             {
                 Hide();
             }

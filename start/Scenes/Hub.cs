@@ -4,8 +4,8 @@
 // (start/Scenes/Sections.cs) and takes in its HubSection. HubLoader locks the hub until they have loaded,
 // and the hub holds the preloader until then (hasOperations). The menu has a HubMenuButton per section in
 // the same order; the resources bar (MainResources) shows the wallet's coins and gems; HubStars the stars
-// on the level map; Settings and Help (HubHelp.Toggle) are buttons. HubCulling parks far sections under a
-// disabled canvas. The hub opens on the level map. Beside them: the daily mission and reward widgets, the hub's
+// on the level map; Settings and Help (HubHelp.Toggle) are buttons, and the menu's help tooltip shows in
+// every section. HubCulling parks far sections under a disabled canvas. The hub opens on the level map. Beside them: the daily mission and reward widgets, the hub's
 // achievements and their toaster (start/Scenes/Sections.cs), and its tutorials (start/Scenes/HubTutorials.cs).
 using LorvaTor.UI;
 using UI;
@@ -100,6 +100,7 @@ namespace Start
 
             Ui.Button(hub, "Settings", hub.ShowSettings, "settings");
             Ui.Button(hub, "Help", hub.help.Toggle, "help");
+            SectionScenes.HelpTooltip(hub.menu, "MenuHelp", null, "help_menu");
             hub.calloutContainer = Ui.Panel(hub, "Callouts");
             hub.interactivityLock = Ui.Image(hub, "InteractivityLock");
             hub.interactivityLock.color = Color.clear;

@@ -1,6 +1,6 @@
 // The hub's five section scenes, as the hub's HubSectionContainers name them. Each is a SceneController
 // root with one child, the section's HubSection, which the hub takes in: its vertical scroll view and the
-// section's lists with their (inactive) templates, which the code clones.
+// section's lists with their (inactive) templates, which the code clones, and its help tooltip (HubTooltip).
 // - Shop: three ShopLists (packs, gems, coins) over the store's products, a ShopListItem template each,
 //   the sparkles' renderer over a bought item and the "no connection" callout.
 // - Packs: a PackListItem template per pack slot, its footers by status (empty, waiting, idle, ready;
@@ -31,7 +31,27 @@ namespace Start
             HubScene.Fill(section.verticalScroll.transform);
             HubScene.Fill(section.verticalScroll.viewport);
             section.container = section.verticalScroll.content;
+            HelpTooltip(section, scene + "Help", section, "help_" + scene.ToLowerInvariant());
             return section;
+        }
+
+        /// <summary>
+        /// A help tooltip (HubTooltip) that the hub's Help shows in its section (or, with none, in every section): its
+        /// Tooltip, hidden until then, holds the description term's text.
+        /// </summary>
+        public static HubTooltip HelpTooltip(Component parent, string name, HubSection section, string term)
+        {
+            var area = Ui.Add<HubTooltip>(parent, name);
+            area.hubSection = section;
+            area.description = term;
+            area.replace = false; // beside the others that Help shows
+            var tooltip = area.tooltip = Ui.Add<Tooltip>(area, name + "Tooltip");
+            tooltip.background = Ui.Image(tooltip, "Background");
+            tooltip.content = Ui.Group(tooltip, "Content");
+            tooltip.description = Ui.Label(tooltip.content, name + "Text");
+            tooltip.text = tooltip.description.GetComponent<Text>();
+            tooltip.pointers = new Image[0];
+            return area;
         }
 
         [Scene("Shop")]

@@ -43,6 +43,31 @@ namespace Game.Tests.Jobs
             Assert.Contains("text MenuPacksTitle: \"" + Term("menu_packs") + "\"", Screen());
         }
 
+        // Help shows the section's tooltips and those of every section, hides them again, and follows the section
+        [Fact]
+        public void HelpShowsTheSectionsTooltipsUntilTurnedOffOrTheSectionChanges()
+        {
+            string Help(string term) => "Text: \"" + Term(term) + "\"";
+            Click("Help");
+            Run(1);
+            Assert.Contains(Help("help_levelselect"), Screen());
+            Assert.Contains(Help("help_menu"), Screen());
+            Assert.DoesNotContain(Help("help_shop"), Screen());
+            Click("Help");
+            Run(1);
+            Assert.DoesNotContain(Help("help_levelselect"), Screen());
+            Assert.DoesNotContain(Help("help_menu"), Screen());
+
+            Click("Help");
+            Run(1);
+            Click("MenuShop");
+            Run(1);
+            Assert.DoesNotContain(Help("help_levelselect"), Screen());
+            Click("Help");
+            Run(1);
+            Assert.Contains(Help("help_shop"), Screen());
+        }
+
         [Fact]
         public void SettingsOpenOverTheHubMuteTheMusicAndClose()
         {
