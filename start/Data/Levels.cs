@@ -1,8 +1,8 @@
 // The levels as data: the training level (the first level, played with TrainingTutorial) on one lane, and one
 // more on two lanes, each with its three difficulties and a few short waves of the grunt and the brute, so a
 // level is won in a couple of minutes; the second is lost when nothing stops its enemies (their lives add up
-// to more than its own). Their scenes ("Level1", "Level2") are start/Scenes/Levels.cs; a
-// spawn's lane is the name of a Lane object there.
+// to more than its own), and it asks for three stars, so the map locks it after a first win that lost lives.
+// Their scenes ("Level1", "Level2") are start/Scenes/Levels.cs; a spawn's lane is the name of a Lane object there.
 using App;
 using UnityEngine;
 
@@ -20,7 +20,7 @@ namespace Start
                 NewWave(NewSpawn(2, "Lane1", pair, 0, 1)),
             }));
             levels.Add(trainingLevel);
-            levels.Add(NewLevel("level2", "Level2", 1, 10, New<WaveStream>("level2_waves", s => s.waves = new[]
+            levels.Add(NewLevel("level2", "Level2", 3, 10, New<WaveStream>("level2_waves", s => s.waves = new[]
             {
                 NewWave(NewSpawn(0, "Lane1", pair, 0, 0), NewSpawn(0, "Lane2", null, 0)),
                 NewWave(NewSpawn(2, "Lane1", null, 1), NewSpawn(3, "Lane2", pair, 0, 0)),

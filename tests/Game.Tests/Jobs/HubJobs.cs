@@ -95,6 +95,8 @@ namespace Game.Tests.Jobs
         [Fact]
         public void OpenLevelOpensTheLoadoutAndLockedLevelItsPopup()
         {
+            var training = Start.Assets.levels[0].difficulties[0].state;
+            training.stars = 2; // a first win with lives lost: the second level asks for three stars
             Click("Level2");
             Run(1);
             Assert.Equal("InformationPopup", Top);
@@ -102,10 +104,11 @@ namespace Game.Tests.Jobs
             Click("Ok");
             Run(1);
 
-            Click("Level1");
+            training.stars = 3;
+            Click("Level2");
             Run(1);
             Assert.Equal("Loadout", Top);
-            Assert.Same(Start.Assets.levels[0], Main.data.level);
+            Assert.Same(Start.Assets.levels[1], Main.data.level);
         }
 
         [Fact]

@@ -8,7 +8,7 @@ using Object = UnityEngine.Object;
 namespace Game.Tests.Jobs
 {
     // The daily mission, the workshop, the achievements and the hub tutorials, as a player reaches them: the first
-    // level won (two stars), Play on the title.
+    // level won with all its stars (three, which open the second level), Play on the title.
     public class MetaJobs : StartTest
     {
         static readonly string[] HubTutorials = { "PackTutorial", "WorkshopTutorial", "LevelSelectTutorial", "DailyRewardTutorial", "MissionTutorial",
@@ -21,7 +21,7 @@ namespace Game.Tests.Jobs
             Main.tutorials.SetAllComplete();
             foreach (var name in tutorials) Main.tutorials.Reset(Start.Assets.Tutorial(name));
             Main.data.introWatched = true;
-            Start.Assets.levels[0].difficulties[0].stars = 2;
+            Start.Assets.levels[0].difficulties[0].stars = 3;
             Click("Play");
             RunUntil(() => Hub.main != null && Hub.main.currentSection != null && !Main.scenes.HasInstance("Loading"));
             Run(1);
@@ -228,7 +228,7 @@ namespace Game.Tests.Jobs
             RunUntilTitleReady();
             var missions = Main.missionManager;
             Assert.False(missions.IsEligible());
-            Start.Assets.levels[0].difficulties[0].stars = 1; // the stars the last level asks
+            Start.Assets.levels[0].difficulties[0].stars = 3; // the stars the last level asks
             Assert.True(missions.IsEligible());
 
             Assert.Equal(3, Main.workshop.GetPlayerLevel()); // two towers and a hero at their first level

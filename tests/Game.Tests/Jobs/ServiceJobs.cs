@@ -109,7 +109,7 @@ namespace Game.Tests.Jobs
         {
             RunUntilTitleReady();
             RunUntil(() => Main.packs.IsInValidState());
-            Start.Assets.levels[0].difficulties[0].stars = 2; // the mission and the daily reward are open
+            Start.Assets.levels[0].difficulties[0].stars = 3; // the mission and the daily reward are open
             Main.packs.Add(Start.Assets.packs[0], App.PackTier.Tier1);
             Assert.NotNull(Main.packs.Unlock(Main.packs.packItems[0]));
             RunUntil(() => Main.missionManager.timer != null && Main.dailyRewardManager.timer != null);
