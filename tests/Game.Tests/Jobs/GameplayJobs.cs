@@ -115,6 +115,16 @@ namespace Game.Tests.Jobs
             Choose(1);
             Assert.True(foundation.tower == null);
             Assert.Contains("text CalloutText: \"" + Term("hud_missing_resources") + "\"", Screen());
+
+            // The upgrade's preview: each stat row of the unit's information has its name
+            gameplay.resources = 100;
+            Choose(1);
+            Click("TowerFoundation1");
+            Click("Item(Clone)#1");
+            Run(0.5f);
+            int Rows(string text) => Screen().Split('\n').Count(line => line.StartsWith("  text " + text + ":"));
+            Assert.InRange(Rows("StatValue"), 5, 20);
+            Assert.Equal(Rows("StatValue"), Rows("StatTitle"));
         }
 
         [Fact]
