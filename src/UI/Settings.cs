@@ -64,6 +64,7 @@ namespace UI
 		{
 			if (!confirmed) return;
 			saveManager.Clear();
+			scenes.Change("Title");
 		}
 
 		public void OnSocialSignIn(bool success)

@@ -84,6 +84,22 @@ namespace Game.Tests.Jobs
             Assert.True(Hub.main.gestures.enabled);
         }
 
+        // The save cleared, the Title shows it: Play starts again with the intro
+        [Fact]
+        public void DeleteGameConfirmedInTheHubGoesToTheTitle()
+        {
+            Click("Settings");
+            Run(1);
+            Click("DeleteGame");
+            Run(1);
+            Click("Confirm");
+            RunUntilTitleReady();
+            Assert.False(Main.scenes.HasInstance("Hub"));
+            Click("Play");
+            Run(1);
+            Assert.Equal("Story", Top);
+        }
+
         [Fact]
         public void BackKeyGoesToTitle()
         {

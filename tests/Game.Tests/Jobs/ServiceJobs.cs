@@ -102,6 +102,7 @@ namespace Game.Tests.Jobs
             Assert.Equal(new Sound.SoundState().musicVolume, Music); // a new save's
             Assert.Equal(300, Main.wallet.soft);
             Assert.False(Main.data.introWatched);
+            Assert.Equal("Title", Top);
         }
 
         [Fact]
