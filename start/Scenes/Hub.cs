@@ -5,8 +5,9 @@
 // and the hub holds the preloader until then (hasOperations). The menu has a HubMenuButton per section in
 // the same order; the resources bar (MainResources) shows the wallet's coins and gems; HubStars the stars
 // on the level map; Settings and Help (HubHelp.Toggle) are buttons, and the menu's help tooltip shows in
-// every section. HubCulling parks far sections under a disabled canvas. The hub opens on the level map. Beside them: the daily mission and reward widgets, the hub's
-// achievements and their toaster (start/Scenes/Sections.cs), and its tutorials (start/Scenes/HubTutorials.cs).
+// every section. HubCulling parks far sections under a disabled canvas. The hub opens on the level map.
+// Beside them: the daily mission and reward widgets, the hub's achievements and their toaster
+// (start/Scenes/Sections.cs), and its tutorials (start/Scenes/HubTutorials.cs).
 using LorvaTor.UI;
 using UI;
 using UnityEngine;
