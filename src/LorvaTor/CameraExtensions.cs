@@ -7,7 +7,9 @@ namespace LorvaTor
 	{
 		public static bool IsOnViewport(this Camera camera, Vector3 worldPosition)
 		{
-			var viewportPoint = (Vector2)camera.WorldToViewportPoint(worldPosition);
+			var viewportPoint = camera.WorldToViewportPoint(worldPosition);
+			if (viewportPoint.z < 0)
+				return false;
 			if (viewportPoint.x < 0)
 				return false;
 			if (viewportPoint.x > 1)
@@ -21,7 +23,9 @@ namespace LorvaTor
 
 		public static bool IsNearEdges(this Camera camera, Vector3 worldPosition, Vector2 padding)
 		{
-			var viewportPoint = (Vector2)camera.WorldToViewportPoint(worldPosition);
+			var viewportPoint = camera.WorldToViewportPoint(worldPosition);
+			if (viewportPoint.z < 0)
+				return true;
 			if (viewportPoint.x < padding.x)
 				return true;
 			if (viewportPoint.x > 1-padding.x)

@@ -60,7 +60,7 @@ namespace LorvaTor {
         if (type != null) return type;
 
         foreach (Type t in assembly.GetTypes()) {
-          if (t.FullName.ToLower() == name) {
+          if (t.FullName.ToLower() == name.ToLower()) {
             return t;
           }
         }
@@ -82,6 +82,8 @@ namespace LorvaTor {
 
     public T Get<T>(string key) {
       if (!values.ContainsKey(key)) return default(T);
+      // Numbers come back from the JSON as long or double
+      if (values[key] is IConvertible && !(values[key] is T)) return (T)Convert.ChangeType(values[key], typeof(T));
       return (T)values[key];
     }
 

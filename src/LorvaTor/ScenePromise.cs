@@ -43,7 +43,7 @@ namespace LorvaTor {
       }
 
       if (onStart != null) onStart(this);
-      isLoading = true;
+      isLoading = loading != null;
       return loading;
     }
 
@@ -63,6 +63,7 @@ namespace LorvaTor {
         loadedScene = SceneManager.GetSceneAt(count);
         if (loadedScene.name == sceneName) break;
       }
+      if (loadedScene.name != sceneName) loadedScene = default(Scene);
 
       result = new SceneResult(sceneName, loadedScene);
       result.promise = this;

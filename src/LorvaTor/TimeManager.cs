@@ -121,11 +121,14 @@ namespace LorvaTor {
       nextUpdate = networkUpdateInterval;
 
       if (isValid) {
-        foreach (var callback in updateCallbacks) {
+        // A callback may ask for the time again: it goes to a new list
+        var callbacks = updateCallbacks;
+        updateCallbacks = new List<UnityAction<DateTime>>();
+        foreach (var callback in callbacks) {
           callback(time);
         }
 
-        updateCallbacks.Clear();
+        callbacks.Clear();
         onUpdate.Invoke();
       }
       else {

@@ -131,8 +131,9 @@ namespace LorvaTor.Injection {
       ReflectedType reflection = new ReflectedType();
 
       List<ReflectedField> reflectedFields = new List<ReflectedField>();
-      FieldInfo[] fieldInfos = type.GetFields(BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Public | BindingFlags.Static);
-      for (int i = 0; i < fieldInfos.Length; i++) {
+      List<FieldInfo> fieldInfos = new List<FieldInfo>();
+      for (Type t = type; t != null; t = t.BaseType) fieldInfos.AddRange(t.GetFields(BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Public | BindingFlags.Static | BindingFlags.DeclaredOnly));
+      for (int i = 0; i < fieldInfos.Count; i++) {
         FieldInfo fieldInfo = fieldInfos[i];
         object[] attributes = fieldInfo.GetCustomAttributes(InjectAttributeType, true);
         if (attributes.Length > 0) {

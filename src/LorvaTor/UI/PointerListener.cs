@@ -87,8 +87,12 @@ namespace LorvaTor.UI
                 if ((Time.fixedTime - lastTapTime) < doubleTapTime)
                 {
                     this.OnDoubleTap();
+                    lastTapTime = -doubleTapTime;
                 }
-                lastTapTime = Time.fixedTime;
+                else
+                {
+                    lastTapTime = Time.fixedTime;
+                }
             }
             this.onPointerUp.Invoke();
             this.isDown = false;

@@ -168,7 +168,7 @@ namespace LorvaTor.UI
 
         protected int GetIndexFromHorizontal(float normalizeHorizontalPosition)
         {
-            return Mathf.RoundToInt(scrollPosition.x * itemCount);
+            return Mathf.RoundToInt(normalizeHorizontalPosition * (itemCount - 1));
         }
 
         // Events

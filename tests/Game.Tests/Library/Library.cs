@@ -28,7 +28,20 @@ namespace Game.Tests.Library
             Injector.Bind(scenes);
             Runtime.Frame();
             Assert.Same(scenes, early.scenes);
+
+            // A private field of a base class is injected into its subclass too.
+            var derived = new DerivedClient();
+            derived.Inject();
+            Assert.Same(scenes, derived.injected);
         }
+
+        class BaseClient
+        {
+            [Inject] private Scenes scenes;
+            public Scenes injected => scenes;
+        }
+
+        class DerivedClient : BaseClient { }
 
         [Fact]
         public void Scenes_push_change_and_remove_a_registered_scene_with_its_controller()
@@ -72,17 +85,30 @@ namespace Game.Tests.Library
             Assert.False(scenes.HasInstance("Other"));
             Assert.Equal("Other", removed);
             Assert.Empty(scenes.loadedScenes);
+
+            // A scene removed before its promise sees it loaded gives no scene, not another one.
+            SceneResult gone = null;
+            scenes.Push("Popup", r => gone = r);
+            Runtime.Frame();
+            scenes.Remove("Popup");
+            Runtime.Frame();
+            Assert.False(gone.scene.IsValid());
         }
 
         [Fact]
         public void A_saved_value_comes_back_through_the_encrypted_file_and_a_wrong_key_gives_no_save()
         {
-            World.Launch().GetComponent<SaveManager>().Set("wallet", new WalletState { soft = 12, hard = 3 });
+            var saves = World.Launch().GetComponent<SaveManager>();
+            saves.Set("wallet", new WalletState { soft = 12, hard = 3 });
+            saves.Set("count", 4);
+            saves.Set("volume", 0.5f);
             World.Written();
             World.Restart();
-            var wallet = World.Launch().GetComponent<SaveManager>().Get<WalletState>("wallet");
+            saves = World.Launch().GetComponent<SaveManager>();
+            var wallet = saves.Get<WalletState>("wallet");
             Assert.Equal(12, wallet.soft);
             Assert.Equal(3, wallet.hard);
+            Assert.Equal((4, 0.5f), (saves.Get<int>("count"), saves.Get<float>("volume")));
 
             World.Restart();
             var other = new Save();
@@ -90,6 +116,15 @@ namespace Game.Tests.Library
             other.BeforeWriting();
             File.WriteAllBytes(Path.Combine(Application.persistentDataPath, "save"), Crypto.Encrypt(BytesUtils.ToBytes(other), "another key"));
             Assert.Null(World.Launch().GetComponent<SaveManager>().Get<WalletState>("wallet"));
+        }
+
+        [Fact]
+        public void A_point_behind_the_camera_is_off_its_viewport()
+        {
+            var camera = new GameObject("Camera").AddComponent<Camera>();
+            Assert.True(camera.IsOnViewport(new Vector3(0, 0, 5)));
+            Assert.False(camera.IsOnViewport(new Vector3(0, 0, -5)));
+            Assert.True(camera.IsNearEdges(new Vector3(0, 0, -5), new Vector2(0.1f, 0.1f)));
         }
 
         [Fact]
