@@ -27,12 +27,12 @@ public class CameraDistance : MonoBehaviour {
 	
 	void Update () {
 		float dt = Time.unscaledDeltaTime;
-		target.fieldOfView = Mathf.Lerp (Camera.main.fieldOfView, targetFov, dt * damping);
+		target.fieldOfView = Mathf.Lerp (target.fieldOfView, targetFov, dt * damping);
 		zoomScale = (target.fieldOfView - minFov) / (maxFov - minFov);
 		
-		float dif = Mathf.Abs (Camera.main.fieldOfView - targetFov);
+		float dif = Mathf.Abs (target.fieldOfView - targetFov);
 		if (dif < 0.01) {
-			Camera.main.fieldOfView = targetFov;
+			target.fieldOfView = targetFov;
 		}
 	}
 

@@ -30,7 +30,7 @@ public class GameCamera : MonoBehaviour {
 		GetComponent <CameraMovement> ().MoveTo (target.position);
 
 		if (zoom >= 0) {
-			ZoomTo (0.7f, 0.6f, Ease.SineOut).OnUpdate (value => {
+			ZoomTo (zoom, 0.6f, Ease.SineOut).OnUpdate (value => {
 				CenterOn(target);
 			});
 		}

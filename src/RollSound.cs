@@ -62,13 +62,16 @@ public class RollSound : MonoBehaviour {
 
 	public void EndRoll()
 	{
-		source.Stop();
+		Stop();
 
 		source.PlayOneShot(end);
 	}
 
 	public void Stop()
 	{
+		if(queue != null)
+			StopCoroutine(queue);
+
 		inRoll = false;
 		source.Stop();
 	}

@@ -175,7 +175,7 @@ namespace Sound
                 return musicSource;
             }
 
-            if(music == currentMusic)
+            if(clip == currentMusic && musicSource.isPlaying)
                 return musicSource;
             
             currentMusic = clip;

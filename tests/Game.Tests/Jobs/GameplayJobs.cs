@@ -69,6 +69,9 @@ namespace Game.Tests.Jobs
             Click("TowerFoundation3"); // the camera centres on a foundation near the edges
             Run(1);
             Assert.True(camera.transform.position.x < -5);
+            gameplay.gameCamera.CenterOn(Foundation("TowerFoundation1").transform, 0); // zoomed all the way out
+            Run(1);
+            Assert.Equal(zoom.minimum, zoom.zoom);
         }
 
         [Fact]

@@ -106,6 +106,30 @@ namespace Game.Tests.Jobs
         }
 
         [Fact]
+        public void MusicAskedForAgainPlaysOnAndARollThatEndsLeavesNoLoop()
+        {
+            RunUntilTitleReady();
+            var sound = Main.sound;
+            var clip = AudioClip.Create("music_win", 6 * 44100, 1, 44100, false);
+            sound.PlayMusic(clip, 1, false);
+            Run(4);
+            sound.PlayMusic(clip, 1, false); // already playing: it goes on and ends at six seconds
+            Run(3);
+            Assert.False(sound.musicSource.isPlaying);
+            sound.PlayMusic(clip, 1, false); // ended: it plays again
+            Assert.True(sound.musicSource.isPlaying);
+
+            var go = new GameObject("Roll");
+            var source = go.AddComponent<AudioSource>();
+            var roll = go.AddComponent<RollSound>();
+            roll.start = roll.roll = AudioClip.Create("roll", 44100, 1, 44100, false);
+            roll.StartRoll();
+            roll.EndRoll(); // while the start clip plays
+            Run(2);
+            Assert.False(source.isPlaying);
+        }
+
+        [Fact]
         public void NotificationsAreScheduledInTheBackgroundAndCancelledOnReturn()
         {
             RunUntilTitleReady();
