@@ -16,7 +16,8 @@ namespace UI {
                         time
                     )
                     .SetEase( Ease.OutQuint )
-                    .SetUpdate( true );
+                    .SetUpdate( true )
+                    .SetTarget( target );
         }
 
         public static Tweener DoAdd(this LorvaTor.UI.ColorTweaks target, float to, float time = 0.3f) {
@@ -33,7 +34,8 @@ namespace UI {
                         time
                     )
                     .SetEase( Ease.OutQuint )
-                    .SetUpdate( true );
+                    .SetUpdate( true )
+                    .SetTarget( target );
         }
 
         public static Tweener DoFlash(this LorvaTor.UI.ColorTweaks target, float time = 0.55f, TweenCallback onComplete = null, float to = 1, float end = 0) {

@@ -195,6 +195,7 @@ namespace UI
 			missionManager.onTimerChange.RemoveListener(SetupLayout);
 
 			hub.onSectionChange.RemoveListener(TrySelfSelect);
+			levels.onLoaded.RemoveListener(CheckWorkshop);
 	
 			workshop.onLoad.RemoveListener(CheckElligible);
 			workshop.onLoad.RemoveListener(CheckAvailable);
@@ -326,7 +327,7 @@ namespace UI
 			float rotateTime = 0.05f;
 			float scaleBackTime = 0.35f;
 	
-			Sequence seq = DOTween.Sequence();
+			Sequence seq = DOTween.Sequence().SetTarget(rt);
 			rt.DOScale(2f, tiltTime).SetEase(Ease.InOutSine);
 			rt.DOAnchorPos(new Vector2(-24.4f, -14.5f), tiltTime).SetEase(Ease.InOutSine);
 			color.SetAdd(0);
@@ -363,10 +364,12 @@ namespace UI
 	
 			isAnimating = false;
 			foreach(var anim in animTweeners) anim.Kill();
+			missionImage.rectTransform.DOKill();
 	
 			ColorTweaks color = missionImage.GetComponent<ColorTweaks>();
 			if (color != null)
 			{
+				DOTween.Kill(color);
 				color.SetAdd(0f);
 				color.SetSaturation(1f);
 			}
