@@ -26,9 +26,8 @@ namespace UI {
                     rectTransform.DOAnchorPos( rectTransform.anchoredPosition + positionOffset, time )
                                  .SetEase( positionCurve )
                                  .SetLoops( -1, LoopType.Restart )
-                                 .SetDelay( Random.value * 0.5f )
                                  .SetUpdate( true )
-                                 .SetDelay( delay )
+                                 .SetDelay( delay + Random.value * 0.5f )
                 );
             }
         }

@@ -12,7 +12,7 @@ namespace UI
 
         public Tweener MoveTo(RectTransform target, Vector2 to, float time = 0.3f, Ease ease = Ease.OutQuint)
         {
-            DOTween.Kill(target.anchoredPosition);
+            DOTween.Kill(target);
             Tweener t = target.DOAnchorPos(to, time).SetEase(ease);
             return t.SetUpdate(true);
         }

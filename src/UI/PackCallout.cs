@@ -98,6 +98,7 @@ namespace UI
 	
 			sequence.InsertCallback(thirdAnim, delegate()
 			{
+				packImage.rectTransform.DOKill();
 				Animations.slide.SlideOut(p1.GetComponent<RectTransform>(), new Vector2(0, 20), secondAnim * 0.75f, Ease.InQuint).SetEase(Ease.InBack);
 				Animations.slide.SlideOut(p2.GetComponent<RectTransform>(), new Vector2(0, -20), secondAnim * 0.75f, Ease.InQuint).SetEase(Ease.InBack);
 				Animations.fade.FadeOut(gradient, secondAnim * 0.75f, Ease.InOutQuint);

@@ -50,7 +50,7 @@ namespace UI
         public Tweener PopSwap(Transform inItem, Transform outItem, float time = 0.3f, float scale = 1, Ease outEase = Ease.OutQuint, float from = 0, bool disableOutItem = true)
         {
             Animations.pop.PopOut(outItem, time * 0.75f, 0, disableOutItem).SetEase(outEase);
-            return Animations.pop.PopIn(inItem, time, 1, 0);
+            return Animations.pop.PopIn(inItem, time, scale, from);
         }
 
         public Tweener Pop(RectTransform target, Vector2 pop, float time = 0.3f)

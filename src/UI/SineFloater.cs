@@ -63,9 +63,8 @@ namespace UI {
                     rectTransform.DOAnchorPos( rectTransform.anchoredPosition + positionOffset, time )
                                  .SetEase( Ease.InOutSine )
                                  .SetLoops( -1, LoopType.Yoyo )
-                                 .SetDelay( Random.value * 0.5f )
                                  .SetUpdate( true )
-                                 .SetDelay( delay )
+                                 .SetDelay( delay + Random.value * 0.5f )
                 );
             }
         }
