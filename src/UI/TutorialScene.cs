@@ -151,7 +151,7 @@ namespace UI
 
 		public Tweener SpotlightOn(Transform target, float scale = 1, Light sceneLight = null, float moveTime = 0.8f)
 		{
-			lights.Show(target, null);
+			lights.Show(target, sceneLight);
 			return spot.Show(target, scale, moveTime, true);
 		}
 
@@ -245,7 +245,7 @@ namespace UI
 		/// </summary>
 		public Button SetTrigger(Button button, UnityEngine.Events.UnityAction callback, Transform target = null)
 		{
-			StartInteractiveLock();
+			if (!StartInteractiveLock()) return null;
 			trigger = button;
 			triggerCallback = callback;
 			triggerTarget = target;
