@@ -30,7 +30,10 @@ namespace UI
             section = result.controller.GetComponentInChildren<HubSection>();
 
             if (section == null)
+            {
                 Debug.LogError("HubSection not found on scene '" + result.sceneName + "'");
+                return;
+            }
 
             section.index = transform.GetSiblingIndex();
             section.id = id;
