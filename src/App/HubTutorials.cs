@@ -120,7 +120,7 @@ namespace App
 
         void OnWorkshopUpgrade(UnitType unit)
         {
-            if (!upgradeAbility.isComplete && unit is HeroType && workshop.UpdateState(unit as HeroType).level >= 2)
+            if (current == null && !launching && !upgradeAbility.isComplete && unit is HeroType && workshop.UpdateState(unit as HeroType).level >= 2)
             {
                 LaunchTutorial<UpgradeAbilityTutorial>(upgradeAbility);
             }

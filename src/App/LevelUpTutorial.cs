@@ -153,9 +153,12 @@ namespace App
 
         public override void Exit()
         {
-            gameplay.onBuildTower.RemoveListener(OnTowerBuild);
-            gameplay.onSellTower.RemoveListener(OnTowerRemove);
-            gameplay.onResourcesUpdate.RemoveListener(OnResourcesUpdate);
+            if (gameplay != null)
+            {
+                gameplay.onBuildTower.RemoveListener(OnTowerBuild);
+                gameplay.onSellTower.RemoveListener(OnTowerRemove);
+                gameplay.onResourcesUpdate.RemoveListener(OnResourcesUpdate);
+            }
 
             if (scene != null)
                 scene.HideSpotlight();

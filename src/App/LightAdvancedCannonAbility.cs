@@ -35,7 +35,7 @@ namespace App
 			
 			float value = damage.value;
 			
-			if (accumulatorMax.value > 0 && accumulator < accumulatorMax.value)
+			if (accumulatorMax.value > 0 && accumulator < accumulatorMaxTime.value)
 			{
 				accumulator += Time.deltaTime;
 				accumulatorDamageModifier.value = accumulatorCurve.Evaluate(Mathf.Min(accumulator, accumulatorMaxTime.value) / accumulatorMaxTime.value) * accumulatorMax.value;

@@ -48,7 +48,7 @@ namespace App
 		{
 			moving = true;
 			
-			if (shootingSound != null)
+			if (shootingSound != null && gameSound != null)
 			{
 				gameSound.Play(shootingSound, gameObject);
 			}
@@ -75,7 +75,7 @@ namespace App
 				Instantiate(explodeVFX, transform.position, Quaternion.identity);
 			}
 			
-			if (impactSound != null)
+			if (impactSound != null && gameSound != null)
 			{
 				gameSound.Play(impactSound, gameObject);
 			}

@@ -63,7 +63,8 @@ namespace App
 				return false;
 			
 			picked = true;
-			gameSound.Play(pickUpSound, gameObject);
+			if (gameSound != null)
+				gameSound.Play(pickUpSound, gameObject);
 
 			transform.DOScale(0, 0.8f).SetEase(Ease.OutBack).OnComplete(Remove);
 			

@@ -58,7 +58,8 @@ namespace App
             ShowClone();
             vfx = Instantiate(vfxPrefab, transform.position + vfxOffset, vfxPrefab.transform.rotation) as ParticleSystem;
             transform.DOScale(0, 0.30f).SetDelay(1).SetEase(Ease.InBack);
-            gameSound.Play(vfxSound, gameObject);
+            if (gameSound != null)
+                gameSound.Play(vfxSound, gameObject);
             onStart.Invoke();
         }
 
@@ -68,7 +69,8 @@ namespace App
             vfx.transform.position = destination + vfxOffset;
             vfx.Play();
             transform.DOScale(1, 0.30f).SetDelay(1).SetEase(Ease.OutBack).OnStart(OnTeleportOutStart).OnComplete(OnTeleportOutDone);
-            gameSound.Play(vfxSound, gameObject);
+            if (gameSound != null)
+                gameSound.Play(vfxSound, gameObject);
         }
 
         void OnTeleportOutStart()

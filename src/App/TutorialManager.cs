@@ -153,7 +153,7 @@ namespace App
 			//
 			TutorialState tutorial = Activator.CreateInstance(type) as TutorialState;
 			tutorial.Init(q);
-			return Run(q, tutorial) as T;
+			return Run(q, tutorial, onStart == null ? null : (Action<TutorialState>)(state => onStart(state as T))) as T;
 		}
 
 		private TutorialState Run(TutorialType type, TutorialState tutorial, Action<TutorialState> onStart = null)

@@ -281,6 +281,7 @@ namespace App
 					dialogKeys.Add("Tutorial/tuto_" + step.id + "_" + (i + 1));
 				}
 				dialog.Show(dialogKeys, blocking);
+				dialog.OnChange.RemoveListener(OnDialogStepChange);
 				dialog.OnChange.AddListener(OnDialogStepChange);
 			}
 			else

@@ -77,7 +77,7 @@ namespace App
 
         public void HideUpgrade()
         {
-            if (visibility == null || visibility.isVisible)
+            if (visibility == null || !visibility.isVisible)
             {
                 return;
             }

@@ -90,6 +90,7 @@ namespace App
 			currentTooltip = gameplay.waveSpawner.waveIndex == 0 ? firstWaveTooltip : tooltip;
 			currentTooltip.Show(indicator);
 			
+			currentTooltip.GetComponent<Button>().onClick.RemoveListener(OnTooltipClick);
 			currentTooltip.GetComponent<Button>().onClick.AddListener(OnTooltipClick);
 		}
 		

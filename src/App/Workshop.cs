@@ -339,7 +339,7 @@ namespace App {
         }
 
         /// <summary>
-        /// Moves each unit's bonus one step at a time until GetBonus matches level, then clears its
+        /// Moves each unit's saved bonus one step at a time until it matches level, then clears its
         /// items. Passing -1 resets to level 0 and gives one item only to the unlockAtStart units.
         /// Passing 0 gives every unit one item, and any other level leaves all counts at zero.
         /// </summary>
@@ -348,7 +348,8 @@ namespace App {
             level = Mathf.Max(0, level);
 
             foreach (UnitType unit in units) {
-                var currentLevel = GetBonus(unit);
+                int currentLevel = 0;
+                bonuses.TryGetValue(unit.id, out currentLevel);
                 
                 while (currentLevel != level) {
                     if (currentLevel > level) {
@@ -357,7 +358,7 @@ namespace App {
                         // Cost 0 makes the step free, so no items are taken.
                         UnlockNextBonus(unit, 0);
                     }
-                    currentLevel = GetBonus(unit);
+                    bonuses.TryGetValue(unit.id, out currentLevel);
                 }
 
                 // Subtracting the current count sets it to zero without saving, and the one save

@@ -128,6 +128,13 @@ namespace Game.Tests.Jobs
             int Rows(string text) => Screen().Split('\n').Count(line => line.StartsWith("  text " + text + ":"));
             Assert.InRange(Rows("StatValue"), 5, 20);
             Assert.Equal(Rows("StatValue"), Rows("StatTitle"));
+
+            // The sale selected instead: the unit's information slides back from the preview's height
+            var info = Object.FindObjectOfType<UnitInfo>().GetComponent<RectTransform>();
+            float raised = info.anchoredPosition.y;
+            Click("Item(Clone)#2");
+            Run(0.5f);
+            Assert.Equal(raised - 30, info.anchoredPosition.y, 3);
         }
 
         [Fact]

@@ -165,6 +165,38 @@ namespace Game.Tests.Jobs
             Assert.True(Saved("upgradeAbility"));
         }
 
+        // The hero raised twice from the popup that the hero's upgrade tutorial points at: that tutorial runs on
+        [Fact]
+        public void AHerosSecondLevelDuringItsUpgradeTutorialLeavesThatTutorialToItsEnd()
+        {
+            ToHub("UpgradeHeroTutorial", "UpgradeTowerTutorial", "UpgradeAbilityTutorial");
+            var fighter = Start.Assets.heroes.list[0];
+            Main.workshop.AddItem(fighter, 5);
+            Main.wallet.Add(Store.Currency.soft, 500, null);
+
+            Click("MenuWorkshop");
+            Run(2);
+            Trigger("TriggerBig");
+            Trigger("Upgrade", 3);
+            Trigger("Upgrade", 3);
+            Assert.Equal(2, Main.workshop.GetBonus(fighter));
+            Taps(2);
+            Run(1);
+            Assert.True(Saved("upgradeHero") && Saved("upgradeTower"));
+        }
+
+        // The developers' aid sets the saved bonuses while an override shows every tower at another level
+        [Fact]
+        public void UnlockAllSetsTheSavedBonusesUnderAnOverride()
+        {
+            RunUntilTitleReady();
+            var workshop = Main.workshop;
+            workshop.overrideTowersBonus = 2;
+            Assert.True(System.Threading.Tasks.Task.Run(() => workshop.UnlockAll(1)).Wait(10000), "UnlockAll ends");
+            workshop.overrideTowersBonus = -1;
+            Assert.All(Start.Assets.towers.list, tower => Assert.Equal(1, workshop.GetBonus(tower)));
+        }
+
         [Fact]
         public void HubTutorialsOnArrivalRunInTurnAndAreSaved()
         {

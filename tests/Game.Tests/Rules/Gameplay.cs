@@ -179,5 +179,36 @@ namespace Game.Tests.Rules
             Assert.False(lane.paused);
             Assert.Null(enemy.GetComponent<StunEffect>());
         }
+
+        [Fact]
+        public void The_advanced_light_beams_damage_bonus_grows_to_its_maximum_over_its_time()
+        {
+            var tower = MakeTower<LightAdvancedCannonAbility>(new GameObject("Light"));
+            var light = (LightAdvancedCannonAbility)tower.attack;
+            light.accumulatorCurve = AnimationCurve.Linear(0, 0, 1, 1);
+            light.accumulatorMax = new Stat(0.5f); // with the 3 seconds of accumulatorMaxTime
+            Enemy(new Vector3(0, 0, 3)).health = new Stat(1000);
+
+            World.Run(4);
+            Assert.Equal(0.5f, light.accumulatorDamageModifier.value, 3);
+        }
+
+        // A scene run on its own: no sound service is bound
+        [Fact]
+        public void A_projectile_explodes_and_a_pickup_is_taken_without_the_sound_service()
+        {
+            var sound = AudioClip.Create("Sound", 1, 1, 44100, false);
+            var shell = new GameObject("Shell").Add<ParabolaProjectile>(p => p.shootingSound = p.impactSound = sound);
+            var pickup = new GameObject("Candy").Add<ResourcePickup>(p => p.pickUpSound = sound);
+            bool exploded = false;
+            shell.onExplode.AddListener(p => exploded = true);
+            Runtime.Frame();
+
+            shell.LaunchAt(new Vector3(0, 0, 3));
+            pickup.StartAutoPick(3, 0.1f);
+            World.Run(2);
+            Assert.True(exploded);
+            Assert.True(shell == null && pickup == null); // scaled out and removed
+        }
     }
 }

@@ -15,8 +15,9 @@ namespace App
     // Step_<id> method.
     public class ProbeTutorial : TutorialState
     {
-        public int stepsRun;
+        public int stepsRun, pagesTurned;
         void Step_probe() => stepsRun++;
+        void Step_pages_2() => pagesTurned++;
     }
 }
 
@@ -153,13 +154,13 @@ namespace Game.Tests.Rules
             Assert.False(main.GetComponent<SaveManager>().Get<DailyRewardManager.RewardState>(DailyRewardManager.STORAGEKEY).firstRewardEver);
         }
 
-        [Fact]
-        public void A_tutorial_state_enters_runs_its_steps_completes_into_the_save_and_exits_after_its_delay()
+        // The probe type with these steps, the manager that holds it, and the tutorial scene with its dialog.
+        static (TutorialType, GameObject, TutorialScene) Probe(params TutorialStep[] steps)
         {
             var type = ScriptableObject.CreateInstance<TutorialType>();
             type.name = "ProbeTutorial";
             type.id = "probe";
-            type.steps.Add(new TutorialStep { id = "probe" });
+            type.steps.AddRange(steps);
             var main = World.Launch(m => m.Service<TutorialManager>(t => t.types.Add(type)));
             var overlay = World.Asleep("Tutorials");
             var scene = overlay.Add<TutorialScene>(s =>
@@ -170,12 +171,20 @@ namespace Game.Tests.Rules
             });
             overlay.SetActive(true);
             Runtime.Frame();
+            return (type, main, scene);
+        }
+
+        [Fact]
+        public void A_tutorial_state_enters_runs_its_steps_completes_into_the_save_and_exits_after_its_delay()
+        {
+            var (type, main, scene) = Probe(new TutorialStep { id = "probe" });
             var tutorials = main.GetComponent<TutorialManager>();
-            TutorialState entered = null;
+            TutorialState entered = null, started = null;
             tutorials.onTutorial.AddListener(s => entered = s);
 
-            var state = tutorials.Run<ProbeTutorial>();
+            var state = tutorials.Run<ProbeTutorial>(s => started = s);
             Assert.Same(state, entered);
+            Assert.Same(state, started);
             Assert.Equal(StatePhase.Update, state.Phase);
             Assert.Equal(1, state.stepsRun);
             Assert.True(scene.dialog.isShown);
@@ -193,6 +202,18 @@ namespace Game.Tests.Rules
             Assert.True(exited);
             Assert.Equal(StatePhase.Complete, state.Phase);
             Assert.Null(tutorials.Run<ProbeTutorial>()); // done for good
+        }
+
+        // A step of several messages runs its hook Step_<id>_<page> once a page, after other such steps too
+        [Fact]
+        public void A_tutorial_steps_page_hook_runs_once_a_page_turn()
+        {
+            var (_, main, scene) = Probe(new TutorialStep { id = "pages", messages = 2 }, new TutorialStep { id = "pages", messages = 2 });
+            var state = main.GetComponent<TutorialManager>().Run<ProbeTutorial>();
+            state.Next();
+            Assert.True(scene.dialog.TryNext());
+            Assert.Equal(2, scene.dialog.messageIndex);
+            Assert.Equal(1, state.pagesTurned);
         }
 
         [Fact]
