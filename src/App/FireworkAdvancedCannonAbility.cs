@@ -36,7 +36,7 @@ namespace App
 		{
 			foreach (var destination in projectileDestinations)
 			{
-				yield return new WaitForSeconds(0.1f);
+				yield return new WaitForSeconds(mortarInterval.value);
 				CreateProjectile(startPosition, destination);
 			}
 		}

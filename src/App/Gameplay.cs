@@ -342,7 +342,7 @@ namespace App
 			float was = life;
 			life = Mathf.Max(0, value);
 			float diff = life - was;
-			onLifeUpdate.Invoke(value, was, diff, from);
+			onLifeUpdate.Invoke(life, was, diff, from);
 			data.result.livesLeft = life;
 		}
 

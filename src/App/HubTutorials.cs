@@ -137,6 +137,9 @@ namespace App
             if (HasWorkshopTutorial())
                 return true;
 
+            if (!levelSelectTutorial.isComplete)
+                return true;
+
             if (!dailyRewardTutorial.isComplete)
                 return true;
 

@@ -101,7 +101,7 @@ namespace App
 		{
 			LaneNode node = GetCloserNode(from);
 			
-			if (node.next == null)
+			if (node == null || node.next == null)
 				return node;
 
 			float angle = Vector3.Angle(node.transform.position - from, node.transform.position - node.next.transform.position);
@@ -134,6 +134,8 @@ namespace App
 			foreach (Lane lane in lanes)
 			{
 				LaneNode node = lane.GetCloserNode(origin);
+				if (node == null)
+					continue;
 				float distance = (node.transform.position - origin).magnitude;
 
 				if (distance < closerDistance)

@@ -37,7 +37,7 @@ namespace App
 				{
 					target = lane.input.next;
 					transform.position = lane.input.GetRelativePosition(offset);
-					transform.LookAt(offsetedTargetPosition);
+					transform.LookAt(target.GetPositionWithOffset(offset));
 				}
 				
 				InitTarget();
