@@ -65,6 +65,7 @@ namespace App
 
         void TeleportOut()
         {
+            phase = TeleportAbilityPhase.OUT;
             transform.position = destination;
             vfx.transform.position = destination + vfxOffset;
             vfx.Play();
