@@ -40,8 +40,6 @@ namespace UI
                         pendingSections.Add(container);
                         container.onSectionLoaded += OnSectionLoaded;
                     }
-                    else
-                        OnSectionLoaded(container, container.section);
                 }
                 else
                 {
@@ -53,6 +51,10 @@ namespace UI
 
                 index++;
             }
+
+            // Sections already loaded, or static ones only: nothing to wait for
+            if (pendingSections.Count == 0)
+                OnSectionLoaded(null, null);
         }
 
         void OnSectionLoaded(HubSectionContainer container, HubSection section)
