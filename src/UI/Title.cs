@@ -64,7 +64,7 @@ namespace UI
                 }
                 else
                 {
-                    var lastVersion = int.Parse(www.downloadHandler.text);
+                    int.TryParse(www.downloadHandler.text, out var lastVersion);
 
                     var versionString = Application.version.Split('.');
                     var version = (int.Parse(versionString[0]) * 100) + (int.Parse(versionString[1]));
