@@ -59,8 +59,7 @@ namespace UI
                 return null;
             }
 
-            var light = currentSpotlight; currentSpotlight = null;
-            return HideSpotlight(light);
+            return SceneSpotlight(null);
         }
 
         Tweener SceneSpotlight(Light light)

@@ -120,10 +120,12 @@ namespace UI {
             if (complete)
                 return;
 
-            gameplay.LastChance(bonusLives, popFrom);
-
             Delay.DelayCallTo(() => {
+                if (complete)
+                    return;
                 positive = wallet.Debit(price, currency, new Wallet.UpdateReason("level_last_chance", null), true);
+                if (positive)
+                    gameplay.LastChance(bonusLives, popFrom);
                 Complete();
             }, 0.4f, transform);
         }

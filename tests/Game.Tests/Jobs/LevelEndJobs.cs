@@ -66,10 +66,15 @@ namespace Game.Tests.Jobs
             RunUntilTitleReady();
             Click("Play");
             RunUntil(() => Screen().Contains(Term("Tutorial/tuto_welcome")));
+            var sun = GameObject.Find("SunLight").GetComponent<Light>();
+            float daylight = sun.intensity;
             Tap(3);
             Says("foundations");
             Build("TowerFoundation1");
             Assert.NotNull(GameObject.Find("TowerFoundation1").GetComponent<TowerFoundation>().tower);
+            Run(1); // the spotlight hidden, the sun comes back and the object light goes
+            Assert.Equal(daylight, sun.intensity);
+            Assert.Null(GameObject.Find("ObjectLight"));
             Tap(1);
             Click("WaveIndicator(Clone)");
             Run(0.5f);
@@ -158,6 +163,7 @@ namespace Game.Tests.Jobs
         {
             Lose();
             Click("Buy");
+            Click("Buy"); // a second tap before the popup goes
             Run(2);
             Assert.Equal(5, gameplay.life);
             Assert.Equal(0, Main.wallet.hard);
