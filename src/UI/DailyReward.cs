@@ -79,6 +79,7 @@ namespace UI
         {
             levels.onLoaded.RemoveListener(CheckElligible);
             levels.onLoaded.RemoveListener(CheckAvailable);
+            dailyRewardManager.onTimerChange.RemoveListener(SetupLayout);
         }
 
         void CheckElligible()
@@ -179,6 +180,12 @@ namespace UI
             CheckAvailable();
 
             var pack = dailyRewardManager.GetAReward();
+            if (pack == null)
+            {
+                isCollecting = false;
+                CheckAvailable();
+                return;
+            }
 
             packImage.sprite = pack.icon;
 

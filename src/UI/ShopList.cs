@@ -141,7 +141,7 @@ namespace UI {
 		private void OnConfirmBuy (BaseListItem baseListItem)
 		{
 			if (!ConnectionCallout.IsConnected ()) {
-				ConnectionCallout.SpawnNoConnection (connectionCalloutPrefab, hub.transform);
+				ConnectionCallout.SpawnNoConnection (connectionCalloutPrefab, hub != null ? hub.transform : transform);
 				return;
 			}
 
@@ -168,8 +168,11 @@ namespace UI {
 					switch (item.output) {
 						case App.Store.Resource.pack :
 							App.Pack pack = item.packRef;
-							if (pack == null)
+							if (pack == null) {
 								Debug.LogError ("Pack not found: " + item.index);
+								isBuying = false;
+								break;
+							}
 
 							if (hub != null)
 								hub.resources.LockAll (true);
@@ -190,6 +193,11 @@ namespace UI {
 										isBuying = false;
 									};
 								});
+							} else {
+								if (hub != null)
+									hub.resources.LockAll (false);
+
+								isBuying = false;
 							}
 							break;
 

@@ -51,6 +51,12 @@ namespace UI
 			wallet.onChange.AddListener (UpdatePriceColor);
 		}
 
+		protected void OnDestroy ()
+		{
+			if (wallet != null)
+				wallet.onChange.RemoveListener (UpdatePriceColor);
+		}
+
 		protected override void OnButtonClick ()
 		{
 			onAction.Invoke (this);

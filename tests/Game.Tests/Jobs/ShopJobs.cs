@@ -130,6 +130,13 @@ namespace Game.Tests.Jobs
         [Fact]
         public void TheDailyRewardGivesAPackRestartsItsTimerAndAVideoGivesAnother()
         {
+            var packs = Main.dailyRewardManager.packs;
+            Main.dailyRewardManager.packs = new List<Pack> { null }; // a draw that gives no pack
+            Click("DailyReward");
+            Run(2);
+            Assert.True(Hub.main.dailyRewards.isAvailable);
+            Main.dailyRewardManager.packs = packs;
+
             float soft = Main.wallet.soft;
             Click("DailyReward");
             Run(2);
