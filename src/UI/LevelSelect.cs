@@ -79,9 +79,9 @@ namespace UI
             
             var map = GetCurrentMap();
 
-            // Once the map is set up and has a next unlockable level, the button of the level
-            // before it is scrolled into view if it sits in the upper half of the screen.
-            if (map.setupDone && map.nextUnlockable >= 0)
+            // Once the map is set up and has a next unlockable level after the first, the button of
+            // the level before it is scrolled into view if it sits in the upper half of the screen.
+            if (map.setupDone && map.nextUnlockable > 0)
             {
 
                 var prevCard = map.levels[map.nextUnlockable - 1].levelButton;

@@ -4,6 +4,7 @@ using UI;
 using UnityEngine;
 using UnityEngine.StandIn;
 using Xunit;
+using Object = UnityEngine.Object;
 
 namespace Game.Tests.Jobs
 {
@@ -125,6 +126,18 @@ namespace Game.Tests.Jobs
             Run(1);
             Assert.Equal("Loadout", Top);
             Assert.Same(Start.Assets.levels[1], Main.data.level);
+        }
+
+        // The first level asks for a star: the map's next level to unlock has none before it to scroll to
+        [Fact]
+        public void TheLevelMapShowsWithItsFirstLevelLocked()
+        {
+            Start.Assets.levels[0].starsRequired = 1;
+            var map = Object.FindObjectOfType<LevelSelectMap>();
+            map.Setup();
+            RunUntil(() => map.setupDone);
+            Assert.Equal(0, map.nextUnlockable);
+            Hub.main.onSectionChangeComplete.Invoke(Hub.main.currentSection); // as the hub's snap stops on the map
         }
 
         [Fact]
