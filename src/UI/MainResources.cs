@@ -43,6 +43,13 @@ namespace UI
             }
         }
 
+        private void OnDestroy()
+        {
+            if (wallet == null) return;
+            wallet.onCurrencyChange.RemoveListener(OnWalletChange);
+            wallet.onDeclined.RemoveListener(OnWalletDeclined);
+        }
+
         public void LockAll(bool locked = true)
         {
             hard.Lock(locked);
@@ -142,6 +149,7 @@ namespace UI
             }
             
             var counter = GetCounter(currency);
+            if (counter == null) return;
             counter.AnimateTo(amount, time);
         }
 

@@ -33,6 +33,10 @@ namespace UI
 		public RectTransform Set(App.Store.Resource resource, int amount, Sprite sprite = null)
 		{
 			groupIndex = GetGroupIndex(amount, resource);
+			if (groupIndex < 0)
+			{
+				return null;
+			}
 			
 			group[groupIndex].gameObject.SetActive(true);
 

@@ -87,6 +87,15 @@ namespace Game.Tests.Rules
         }
 
         [Fact]
+        public void Resource_icon_groups_have_none_for_a_pack()
+        {
+            var go = World.Asleep("Icons");
+            var icons = go.Add<ResourceGroupIcons>(g => g.group = Enumerable.Range(0, 4).Select(i => Ui<RectTransform>(go, "Group" + i)).ToArray());
+            go.SetActive(true);
+            Assert.Null(icons.Set(Store.Resource.pack, 2));
+        }
+
+        [Fact]
         public void The_level_map_locks_by_present_stars_and_adds_the_stars_won_since_the_last_visit()
         {
             var levels = new[] { Level("l1", 0), Level("l2", 3), Level("l3", 6) };
