@@ -112,10 +112,17 @@ namespace UI{
 
 		}
 
+		void OnDestroy(){
+			if(achievement != null){
+				achievement.onChange.RemoveListener(RefreshContent);
+			}
+		}
+
 
 		public void Init(){
 
 			RefreshContent(achievement);
+			achievement.onChange.RemoveListener(RefreshContent);
 			achievement.onChange.AddListener(RefreshContent);
 
 			if(achievement.icon != null){

@@ -82,7 +82,8 @@ namespace UI{
 
 			queue.Enqueue(item);
 
-			if(queue.Count <= 1){
+			//A toast being shown takes the next one when it hides
+			if(!gameObject.activeSelf){
 				Next();
 			}
 		}

@@ -133,6 +133,20 @@ namespace Game.Tests.Jobs
             Assert.True(Main.saveManager.Get<System.Collections.Generic.Dictionary<string, AchievementState>>(AchievementManager.STORAGE_KEY)["winGames"].progress >= 1);
         }
 
+        // Two achievements completed at once: the first toast stays its time, then the second shows
+        [Fact]
+        public void AchievementsCompletedTogetherAreToastedInTurn()
+        {
+            ToHub();
+            var done = Start.Assets.achievements.achievements.Where(a => !(a is AchievementSteps)).Take(2).ToList();
+            string Toast(Achievement a) => "text ToastTitle: \"" + Term(Localization.GetAchievement(a)) + "\"";
+            done.ForEach(a => a.Complete());
+            Run(1.5f);
+            Assert.Contains(Toast(done[0]), Screen());
+            Run(3);
+            Assert.Contains(Toast(done[1]), Screen());
+        }
+
         [Fact]
         public void HubTutorialsOfTheWorkshopAndAchievementsRunWhereTheyStartAndAreSaved()
         {
