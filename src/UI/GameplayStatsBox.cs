@@ -20,10 +20,12 @@ namespace UI
         [ReadOnly] public Transform unitInstance;
         [ReadOnly] public Dictionary<Stat, float> statDiffs = new Dictionary<Stat, float>();
         Dictionary<string, GameplayStatsBoxItem> itemMap = new Dictionary<string, GameplayStatsBoxItem>();
+        float bgHeight;
 
         protected virtual void Awake()
         {
             rectTransform = GetComponent<RectTransform>();
+            if (bg != null) bgHeight = bg.rectTransform.sizeDelta.y;
         }
 
         protected virtual void Start()
@@ -111,7 +113,7 @@ namespace UI
             displayedCount = 0;
             foreach (var stat in previewStats)
             {
-                if (stat.value == 0)
+                if (stat.value <= 0)
                 {
                     //hidden stats should not change the count
                     continue;
@@ -205,10 +207,7 @@ namespace UI
                 return;
             }
 
-            if (displayedCount > 5)
-            {
-                bg.rectTransform.sizeDelta = new Vector2(bg.rectTransform.sizeDelta.x, bg.rectTransform.sizeDelta.y + 100);
-            }
+            bg.rectTransform.sizeDelta = new Vector2(bg.rectTransform.sizeDelta.x, displayedCount > 5 ? bgHeight + 100 : bgHeight);
         }
     }
 }

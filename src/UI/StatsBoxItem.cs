@@ -81,6 +81,7 @@ namespace UI
 		}
 
 		void OnDestroy() {
+			shineSequence.Kill();
 			if (bonusColorTweak != null) {
 				bonusColorTweak.add = 0;
 				bonusColorTweak.DOKill();

@@ -96,6 +96,8 @@ namespace Game.Tests.Jobs
         {
             Play();
             var foundation = Foundation("TowerFoundation1");
+            var bg = Object.FindObjectOfType<UnitInfo>().bg.rectTransform;
+            float height = bg.sizeDelta.y;
             void Choose(int item)
             {
                 Click("TowerFoundation1");
@@ -128,6 +130,7 @@ namespace Game.Tests.Jobs
             int Rows(string text) => Screen().Split('\n').Count(line => line.StartsWith("  text " + text + ":"));
             Assert.InRange(Rows("StatValue"), 5, 20);
             Assert.Equal(Rows("StatValue"), Rows("StatTitle"));
+            Assert.Equal(height + 100, bg.sizeDelta.y); // more than five stats take one more row, however often shown
 
             // The sale selected instead: the unit's information slides back from the preview's height
             var info = Object.FindObjectOfType<UnitInfo>().GetComponent<RectTransform>();
