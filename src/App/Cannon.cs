@@ -54,7 +54,6 @@ namespace App {
 			cooldown.Update (Time.deltaTime);
 			shoot.Update (Time.deltaTime);
 			RechargeAmmo ();
-			RemoveAmmo ();
 		}
 
 		public bool CanShoot(Target target = null) {

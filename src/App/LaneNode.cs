@@ -54,6 +54,9 @@ namespace App
 
 				offsetVector = (toPrevious.normalized + toNext.normalized);
 
+				if (offsetVector == Vector3.zero) // a node in a straight line: square to the lane
+					offsetVector = quaternion90Up * toPrevious;
+
 				if (Vector3.Cross(toPrevious, toNext).y < 0)
 					offsetVector = - offsetVector;
 

@@ -156,6 +156,45 @@ namespace Game.Tests.Rules
         }
 
         [Fact]
+        public void A_shot_that_lasts_takes_its_ammo_once()
+        {
+            var turret = new GameObject("Turret");
+            var cannon = turret.Add<Cannon>(c =>
+            {
+                c.cannon = c.output = turret.transform;
+                c.shootDuration = 1;
+                c.ammo = new Stat(3);
+                c.ammoMaximum = new Stat(3);
+            });
+            Runtime.Frame();
+            float ammo = cannon.ammo.value;
+            cannon.Shoot();
+            World.Run(1.5f);
+            Assert.False(cannon.isShooting());
+            Assert.Equal(ammo - 1, cannon.ammo.value);
+        }
+
+        [Fact]
+        public void A_lane_node_in_a_straight_line_offsets_square_to_the_lane_as_its_end_does()
+        {
+            var nodes = new LaneNode[3];
+            for (int i = 0; i < 3; i++)
+            {
+                nodes[i] = new GameObject("Node" + i).AddComponent<LaneNode>();
+                nodes[i].transform.position = new Vector3(i, 0, 2 * i);
+            }
+            nodes[0].next = nodes[1];
+            nodes[1].previous = nodes[0];
+            nodes[1].next = nodes[2];
+            nodes[2].previous = nodes[1];
+
+            var offset = new Vector3(1.5f, 0.5f, 0);
+            var middle = nodes[1].GetPositionWithOffset(offset) - nodes[1].transform.position;
+            var end = nodes[2].GetPositionWithOffset(offset) - nodes[2].transform.position;
+            Assert.True(middle == end, middle.ToString());
+        }
+
+        [Fact]
         public void Damage_over_time_restarts_for_its_source_and_runs_out_and_a_stun_keeps_the_longer_and_runs_out()
         {
             var enemy = Enemy(Vector3.zero);
