@@ -154,7 +154,7 @@ namespace App
             }
 
             float wavesCount = gameplay.difficultyParameters.waves.waves.Length;
-            float wavesCompleted = result.wavesTotal;
+            float wavesCompleted = result.waves;
 
             if(wavesCompleted / wavesCount > wavesCompletedRatio) {
                 int count = 4;
@@ -172,11 +172,10 @@ namespace App
         }
 
         private void OnBuildTower(TowerType type) {
-            Achievement buildTotal = type.achievements.buildTotal;
-            if(buildTotal != null) 
-            {
-                buildTotal.Increment(1);
+            if(!towerBuilt.ContainsKey(type)) {
+                return;
             }
+            towerBuilt[type]++;
         }
 
         private void OnSellTower(TowerType type) {

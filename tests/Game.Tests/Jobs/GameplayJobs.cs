@@ -154,6 +154,37 @@ namespace Game.Tests.Jobs
             Assert.Equal(1, gameplay.data.result.wavesCalledEarly);
         }
 
+        // The towers built and kept count for their build achievement at the end, when two thirds of the waves came
+        [Theory]
+        [InlineData(1, false, 0)]
+        [InlineData(3, true, 1)]
+        public void TowersBuiltCountForTheirAchievementAtTheEndOfAGameThatReachedEnoughWaves(int waves, bool won, int built)
+        {
+            Play();
+            var baseball = Start.Assets.towers.list[1];
+            gameplay.SpawnTower(Foundation("TowerFoundation1"), baseball);
+            gameplay.SpawnTower(Foundation("TowerFoundation2"), baseball);
+            gameplay.SellTower(Foundation("TowerFoundation2"));
+            Assert.Equal(0, baseball.achievements.buildTotal.Progress);
+
+            while (gameplay.waveSpawner.waveIndex < waves)
+            {
+                gameplay.waveSpawner.CallEarly(null);
+                Run(0.2f);
+            }
+            bool ended = false;
+            gameplay.onEndComplete.AddListener(g => ended = true);
+            gameplay.End(won);
+            if (!won) // the last chance refused
+            {
+                RunUntil(() => Top == "WinChancePopup");
+                Run(3);
+                Click("Cancel");
+            }
+            RunUntil(() => ended);
+            Assert.Equal(built, baseball.achievements.buildTotal.Progress);
+        }
+
         [Fact]
         public void ATappedHeroIsSentToTheTappedPath()
         {
