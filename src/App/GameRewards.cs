@@ -71,7 +71,7 @@ namespace App {
 			if(achievement.state.collected)
 				return null;
 			achievementIcon = icon;
-			reward = ApplyReward(reward, new Wallet.UpdateReason("achievement_reward", achievement.title));
+			reward = ApplyReward(reward, new Wallet.UpdateReason("achievement_reward", achievement.title), true);
 			if(reward != null) {
 				if(step != null) {
 					step.state.collected = true;

@@ -527,13 +527,13 @@ namespace App {
 
 		/// <summary>
 		/// Slotted items must pass CanOpen and lose their timer first; slot -1 items skip both
-		/// steps.
+		/// steps. An item already opening fails CanOpen, so it is not filled and granted again.
 		/// </summary>
 		public PackItem Open(PackItem packItem) {
 			// packItem is standard (it isn't dropping from?)
 			bool isStandardItem = IsStandard(packItem);
 
-			if(isStandardItem && !CanOpen(packItem, true)) return null;
+			if((isStandardItem || packItem.isOpening) && !CanOpen(packItem, true)) return null;
 
 			if(isStandardItem) ClearTimer(packItem);
 

@@ -148,6 +148,24 @@ namespace Game.Tests.Jobs
         }
 
         [Fact]
+        public void APackRewardIsOpenedAndShownWhenItsAchievementIsCollected()
+        {
+            var winLevel2 = Start.Assets.levels[1].achievements.winLevel; // its reward: a medium pack
+            ToHub();
+            winLevel2.Complete();
+            Click("MenuAchievements");
+            Run(1);
+            float soft = Wallet(Store.Resource.soft);
+            Click("CollectButton#1");
+            Run(2);
+            Assert.Equal("PackPopup", Top);
+            Assert.Contains("text PackName: \"" + Term("pack_medium") + "\"", Screen());
+            Assert.True(Wallet(Store.Resource.soft) > soft);
+            Assert.Empty(Main.packs.packItems);
+            Assert.True(winLevel2.state.collected);
+        }
+
+        [Fact]
         public void HubTutorialsOfTheWorkshopAndAchievementsRunWhereTheyStartAndAreSaved()
         {
             ToHub(HubTutorials.Skip(5).ToArray());

@@ -216,5 +216,22 @@ namespace Game.Tests.Jobs
             Assert.True(epic.IsReadyToOpen());
             Assert.NotNull(Main.packs.Unlock(small));
         }
+
+        // A second Open (a repeated tap) before the pack's popup closes gives nothing more
+        [Fact]
+        public void APackOpenedTwiceGivesItsContentsOnce()
+        {
+            Main.packs.Add(Start.Assets.packs[1], PackTier.Tier1);
+            var medium = Main.packs.GetPackItemBySlot(0);
+            RunUntil(() => Main.packs.IsInValidState());
+            Main.packs.Unlock(medium).End();
+            Assert.NotNull(Main.packs.Open(medium));
+            float soft = Main.wallet.soft;
+            int cards = Cards;
+
+            Assert.Null(Main.packs.Open(medium));
+            Assert.Equal(soft, Main.wallet.soft);
+            Assert.Equal(cards, Cards);
+        }
     }
 }
