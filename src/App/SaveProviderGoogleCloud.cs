@@ -35,6 +35,7 @@ namespace App
             {
                 if(social.isAuthenticated)
                 {
+                    client = PlayGamesPlatform.Instance.SavedGame;
                     InitializationComplete(true);
                 }
             }

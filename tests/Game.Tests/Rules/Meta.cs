@@ -97,6 +97,16 @@ namespace Game.Tests.Rules
         }
 
         [Fact]
+        public void A_sign_in_kept_from_before_the_cloud_provider_starts_still_reads_and_writes_its_copy()
+        {
+            Social.localUser.Authenticate((bool success) => { }); // the player still signed in from before
+            var main = World.Launch(m => { m.Add<SaveProviderGoogleCloud>(); m.Service<GameSocial>(); });
+            main.GetComponent<SaveManager>().Set("wallet", new WalletState { soft = 12 });
+            World.Written();
+            Assert.True(System.IO.File.Exists(System.IO.Path.Combine(Application.persistentDataPath, "SavedGames", "save")));
+        }
+
+        [Fact]
         public void A_timer_ends_on_trusted_time_and_survives_a_restart()
         {
             var main = World.Launch(m => { m.Clock(); m.Service<Timers>(); });
