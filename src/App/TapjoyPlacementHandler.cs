@@ -119,6 +119,7 @@ using LorvaTor.Injection;
 			
 			TapjoyIntegration.Log("TapjoyPlacementHandler.HandlePlacementRequestFailure - Failed to request the placement content for : "+placement.GetName()+". ERROR : "+error);
 			onRequestFailure.Invoke();
+			ClearCallbacks();
 		}
 		
 		

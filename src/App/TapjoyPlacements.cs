@@ -93,6 +93,7 @@ using LorvaTor.Injection;
 							
 							TapjoyIntegration.Log("TapjoyPlacements.Show() - Still no Content available ");
 							_handler.ClearCallbacks();
+							_scene.Remove();
 							if ( onDismiss != null ) onDismiss.Invoke();
 							
 						}
@@ -124,7 +125,10 @@ using LorvaTor.Injection;
 							
 							_callbackPreload,
 							// force onDismiss if failed
-							onDismiss
+							() => {
+								_scene.Remove();
+								if ( onDismiss != null ) onDismiss.Invoke();
+							}
 						);
 					}
 					else {

@@ -3,7 +3,8 @@
 // A placement's content is there 0.5 s (unscaled) after RequestContent; ShowContent shows it, reports the
 // video started, and 2 s later the video complete, then the content dismissed. The currency is a balance
 // kept in memory. The connection, placements' requests and shows, user id, actions and purchases are logged.
-// Runtime.Reset forgets it all.
+// A test may make the ad server answer the requests with an error or with no ad (TJPlacement.requestError,
+// noContent). Runtime.Reset forgets it all.
 using System;
 using StandInPlugins;
 using UnityEngine;
@@ -103,6 +104,10 @@ namespace TapjoyUnity
 
         TJPlacement(string name) => this.name = name;
 
+        /// <summary>Set by a test: the error the server answers the next requests with, or no ad to show.</summary>
+        public static string requestError;
+        public static bool noContent;
+
         public static event Action<TJPlacement> OnRequestSuccess, OnContentReady, OnContentShow, OnContentDismiss;
         public static event Action<TJPlacement, string> OnRequestFailure;
         public static event Action<TJPlacement, TJActionRequest, string> OnPurchaseRequest;
@@ -114,6 +119,8 @@ namespace TapjoyUnity
             OnRequestFailure = null;
             OnPurchaseRequest = null;
             OnRewardRequest = null;
+            requestError = null;
+            noContent = false;
         }
 
         public static TJPlacement CreatePlacement(string placementName) => new TJPlacement(placementName);
@@ -129,9 +136,14 @@ namespace TapjoyUnity
             Debug.Log("Tapjoy: placement " + name + " requested");
             Later.Run(RequestDelay, () =>
             {
-                available = true;
+                if (requestError != null)
+                {
+                    OnRequestFailure?.Invoke(this, requestError);
+                    return;
+                }
+                available = !noContent;
                 OnRequestSuccess?.Invoke(this);
-                OnContentReady?.Invoke(this);
+                if (available) OnContentReady?.Invoke(this);
             });
         }
 

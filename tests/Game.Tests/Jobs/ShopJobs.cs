@@ -96,6 +96,35 @@ namespace Game.Tests.Jobs
             Assert.Equal(155, Main.wallet.hard);
         }
 
+        // A video not loaded yet, when the ad server answers with no ad, then with an error: its loading goes and
+        // it is dismissed each time; the next one completes once
+        [Fact]
+        public void AVideoThatFindsNoAdLeavesItsLoadingAndTheNextOneCompletesOnce()
+        {
+            int completed = 0, dismissed = 0;
+            void Show()
+            {
+                Main.tapjoyPlacements.Show(TapjoyPlacementType.LevelLoseExtendPlay, () => completed++, () => dismissed++);
+                Run(1);
+            }
+
+            foreach (var error in new[] { null, "server error" })
+            {
+                TapjoyUnity.TJPlacement.noContent = error == null;
+                TapjoyUnity.TJPlacement.requestError = error;
+                Show();
+                Assert.False(Main.scenes.HasInstance("Synchronize"));
+                Assert.Equal(1, Time.timeScale);
+            }
+            Assert.Equal(2, dismissed);
+
+            TapjoyUnity.TJPlacement.requestError = null;
+            Show();
+            Run(3);
+            Assert.Equal((1, 2), (completed, dismissed));
+            Assert.False(Main.scenes.HasInstance("Synchronize"));
+        }
+
         [Fact]
         public void FullSlotsSendToThePacksWhereOneUnlocksIsSpedUpForGemsAndOpensIntoTheWalletAndTheWorkshop()
         {
