@@ -184,7 +184,7 @@ namespace Start
             p.MissionLevel = levels[levels.Count - 1];
             p.MissionDifficuty = Level.Difficulty.normal;
             p.MissionMaxPlayerLevel = 100;
-            p.Parameters = new MissionParameter { UseMissionLives = true, MissionLives = 1 };
+            p.Parameters = new MissionParameter { UseMissionLives = true, MissionLives = 1, LivesModifierType = MissionParameter.ResourcesModifierTypeEnum.REPLACE };
             p.Reward = New<GameReward>("Mission_1_reward", reward => { reward.category = GameReward.Categories.hard; reward.value = 10; });
         }
 

@@ -84,11 +84,11 @@ namespace App
 			var newParams = difficultyParams.Clone ();
 
 			if (missionParams.UseMissionLives) {
-				newParams.life = missionParams.MissionLives;
+				newParams.life = Modify (newParams.life, missionParams.MissionLives, missionParams.LivesModifierType);
 			}
 
 			if (missionParams.UseMissionResources) {
-				newParams.resources = missionParams.MissionResources;
+				newParams.resources = Modify (newParams.resources, missionParams.MissionResources, missionParams.ResourcesModifierType);
 			}
 
 			if (missionParams.UseWaveAddStream) {
@@ -113,5 +113,17 @@ namespace App
 			Properties.Reward = null;
 		}
 		#endregion
+
+		static int Modify (int value, int missionValue, MissionParameter.ResourcesModifierTypeEnum type)
+		{
+			switch (type) {
+			case MissionParameter.ResourcesModifierTypeEnum.ADD:
+				return value + missionValue;
+			case MissionParameter.ResourcesModifierTypeEnum.SUBSTRACT:
+				return value - missionValue;
+			default:
+				return missionValue;
+			}
+		}
 	}
 }

@@ -58,6 +58,7 @@ namespace Start
             {
                 p.UseMissionResources = true;
                 p.MissionResources = 150;
+                p.ResourcesModifierType = MissionParameter.ResourcesModifierTypeEnum.REPLACE;
                 p.UseHpModifier = true;
                 p.Enemy_HpModifier = new StatModifier(0.5f, StatModifierMode.Percent, StatModifierTarget.Modified);
                 p.UseWaveAddSpawns = true;

@@ -76,6 +76,11 @@ namespace Game.Tests.Jobs
             Win(gameplay);
             Assert.Equal(hard + 10, Wallet(Store.Resource.hard));
             Assert.Equal(-1, Main.missionManager.state.availableMissionIndex);
+
+            // A mission whose lives add to the level's
+            var mission = Start.Assets.missions[0];
+            mission.Properties.Parameters.LivesModifierType = MissionParameter.ResourcesModifierTypeEnum.ADD;
+            Assert.Equal(mission.Properties.MissionLevel.GetParameters(Level.Difficulty.normal).life + 1, mission.GetDifficultyParams().life);
         }
 
         [Fact]
