@@ -128,7 +128,6 @@ namespace LorvaTor {
           callback(time);
         }
 
-        callbacks.Clear();
         onUpdate.Invoke();
       }
       else {
