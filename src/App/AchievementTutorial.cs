@@ -13,7 +13,7 @@ namespace App
 
         void Step_achievements_2()
         {
-            var mainMenuButton = hub.menu.GetByIndex(4);
+            var mainMenuButton = hub.menu.GetByIndex(UI.Achievements.SECTION_INDEX);
             scene.spot.ClearCenter();
             scene.Spotlight2D(mainMenuButton.icon.transform);
         }
