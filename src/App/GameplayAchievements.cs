@@ -58,7 +58,7 @@ namespace App
         }
 
         private void OnLoadoutLoaded() {
-            int count = 4;
+            int count = Loadout.towerCount;
             for(int i = 0; i < count; i++) {
                 TowerType towerType = gameplay.loadout.towers[i];
                 if(towerType == null) {
@@ -157,7 +157,7 @@ namespace App
             float wavesCompleted = result.waves;
 
             if(wavesCompleted / wavesCount > wavesCompletedRatio) {
-                int count = 4;
+                int count = Loadout.towerCount;
                 for(int i = 0; i < count; i++) {
                     TowerType towerType = gameplay.loadout.towers[i];
                     if(towerType == null || !towerBuilt.ContainsKey(towerType))
