@@ -20,7 +20,7 @@ namespace App
 			if (vfxPrefab != null && vfx == null)
 			{
 				Vector3 pos = GetComponent<Target>().position;
-				vfx = GameObject.Instantiate(vfxPrefab, pos + new Vector3(0, pos.y * 2, 0), Quaternion.identity) as Transform;
+				vfx = GameObject.Instantiate(vfxPrefab, pos + new Vector3(0, pos.y * 2, 0), Quaternion.identity);
 				vfx.SetParent(transform, true);
 			}
 		}

@@ -31,7 +31,7 @@ namespace App
             if (vfxPrefab != null && vfx == null)
             {
                 var target = GetComponent<Target>();
-                vfx = Instantiate(vfxPrefab, target != null ? target.position : transform.position, Quaternion.identity) as Transform;
+                vfx = Instantiate(vfxPrefab, target != null ? target.position : transform.position, Quaternion.identity);
                 vfx.SetParent(transform, true);
             }
         }

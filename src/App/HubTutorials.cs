@@ -179,7 +179,7 @@ namespace App
                 if (Hub.main != null)
                     Hub.main.Lock(false);
 
-                current = tutorials.Run<T>() as TutorialState;
+                current = tutorials.Run<T>();
                 if (current != null)
                 {
                     current.onExitComplete += OnCompleteCurrent;

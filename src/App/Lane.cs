@@ -127,7 +127,7 @@ namespace App
 		
 		public static Vector3 GetPositionOnCloserLane(Vector3 origin)
 		{
-			Lane[] lanes = FindObjectsOfType<Lane>() as Lane[];
+			Lane[] lanes = FindObjectsOfType<Lane>();
 			LaneNode closerNode = null;
 			float closerDistance = float.PositiveInfinity;
 

@@ -32,7 +32,7 @@ namespace App
 			
 			if (vfxPrefab != null && vfx == null)
 			{
-				vfx = Instantiate(vfxPrefab, transform.position, Quaternion.identity) as Transform;
+				vfx = Instantiate(vfxPrefab, transform.position, Quaternion.identity);
 				vfx.SetParent(transform, true);
 			}
 		}
