@@ -26,12 +26,12 @@ namespace App {
 
 		void Awake() {
 
-			var halfSize = levelBounds.transform.position + levelBounds.center;
+			var levelCenter = levelBounds.transform.position + levelBounds.center;
 			
-			levelTop = halfSize.z - levelBounds.size.z * 0.5f;
-			levelBottom = halfSize.z + levelBounds.size.z * 0.5f;
-			levelLeft = halfSize.x + levelBounds.size.x * 0.5f;
-			levelRight = halfSize.x - levelBounds.size.x * 0.5f;
+			levelTop = levelCenter.z - levelBounds.size.z * 0.5f;
+			levelBottom = levelCenter.z + levelBounds.size.z * 0.5f;
+			levelLeft = levelCenter.x + levelBounds.size.x * 0.5f;
+			levelRight = levelCenter.x - levelBounds.size.x * 0.5f;
 			UpdateViewport ();
 
 			// Zoom out to fit bounds
@@ -41,7 +41,7 @@ namespace App {
 			cameraZoom.SetZoom (bestZoom, true);
 
 			// Start centered on the X axis
-			transform.position = new Vector3 (halfSize.x, 0, transform.position.z);
+			transform.position = new Vector3 (levelCenter.x, 0, transform.position.z);
 		}
 
 		public void MoveBy(Vector3 vector, bool instant = false) {
