@@ -138,15 +138,15 @@ namespace App
 
 		public void Save (string[] ids)
 		{
-			T nit;
+			T unit;
 			for(var i = 0; i < size; i++)
 			{
-				nit = list [i];
-				if (nit == null) {
+				unit = list [i];
+				if (unit == null) {
 					ids [i] = null;
 					continue;
 				}
-				ids [i] = nit.id;
+				ids [i] = unit.id;
 			}
 		}
 
@@ -186,9 +186,9 @@ namespace App
 		public void Fill(List<T> selections = null) {
 			if (selections == null) selections = all.GetUnlocked(list);
 			var index = 0;
-			foreach (T nit in list.ToArray()) {
+			foreach (T unit in list.ToArray()) {
 				if (selections.Count == 0) break;
-				if (nit == null) {
+				if (unit == null) {
 					selections[0].state.isNew = true;
 					Set (index, selections[0]);
 					selections.Remove (list[index]);
