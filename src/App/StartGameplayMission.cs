@@ -105,14 +105,14 @@ namespace App
 					{
 						for (int k = 0; k < newStream.waves [i].spawns [j].units.Length; k++)
 						{
-							var lane = newStream.waves [i].spawns [j].units[k].GetComponent<Enemy> ();
-							if (lane != null) {
-								var currentEnemyType = lane.type;
+							var enemy = newStream.waves [i].spawns [j].units[k].GetComponent<Enemy> ();
+							if (enemy != null) {
+								var currentEnemyType = enemy.type;
 								for (int l = 0; l < parameters.WaveReplace_Pairs.Count; l++)
 								{
 									if(currentEnemyType == parameters.WaveReplace_Pairs[l].ReferenceType) {
-										var enemy = parameters.WaveReplace_Pairs [l].ReplaceByType.GetComponent<LaneFollower>();
-										newStream.waves [i].spawns [j].units [k] = enemy;
+										var replacement = parameters.WaveReplace_Pairs [l].ReplaceByType.GetComponent<LaneFollower>();
+										newStream.waves [i].spawns [j].units [k] = replacement;
 									}
 								}
 							}
