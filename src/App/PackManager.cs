@@ -555,10 +555,10 @@ namespace App {
 
 			// free currency
 			if(packItem.contents.hard != 0)
-				wallet.Add(Store.Currency.hard, (float)packItem.contents.hard, new Wallet.UpdateReason("pack_content", packItem.packRef.id));
+				wallet.Add(Store.Currency.hard, packItem.contents.hard, new Wallet.UpdateReason("pack_content", packItem.packRef.id));
 			// Zero amounts are skipped, so only currencies actually in the pack reach the wallet.
 			if(packItem.contents.soft != 0)
-				wallet.Add(Store.Currency.soft, (float)packItem.contents.soft, new Wallet.UpdateReason("pack_content", packItem.packRef.id));
+				wallet.Add(Store.Currency.soft, packItem.contents.soft, new Wallet.UpdateReason("pack_content", packItem.packRef.id));
 
 			// free unique items
 			foreach(ScriptableObject unique in packItem.contents.uniqueItems) {
