@@ -249,14 +249,14 @@ namespace App
 			// other steps the icon is only spotlit while the dialog drives progress.
 			if (currentStep.type == TutorialStep.StepType.auto)
 			{
-				HubMenuButton workshopButton = hub.menu.GetByIndex((int)HubHome.Section.Workshop);
+				HubMenuButton workshopButton = hub.menu.GetByIndex(HubHome.Section.Workshop);
 				scene.SetTrigger(scene.trigger_box, OnWorkshop, workshopButton.icon.transform);
 				scene.Spotlight2D(workshopButton.icon.transform, 0.7f, 0.8f);
 				return;
 			}
 
 			// Just dim edges.. actual workshop button located in background
-			HubMenuButton target = hub.menu.GetByIndex((int)HubHome.Section.Workshop);
+			HubMenuButton target = hub.menu.GetByIndex(HubHome.Section.Workshop);
 			scene.Spotlight2D(target.icon.transform, 1f, 0.8f);
 		}
 
