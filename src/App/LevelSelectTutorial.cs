@@ -14,7 +14,7 @@ namespace App
 
         void Step_level_select_1()
         {
-            levelSelect = hub.GetSectionByIndex(2) as LevelSelect;
+            levelSelect = hub.GetSectionByIndex(HubHome.Section.LevelSelect) as LevelSelect;
             button = levelSelect.GetCurrentMap().levels[0].levelButton;
             scene.Spotlight2D(button.transform);
             scene.spot.DarkenCenter(true);
