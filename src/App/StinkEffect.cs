@@ -61,7 +61,7 @@ namespace App
 					if (target == null)
 						continue;
 
-					var vfx = Instantiate(vfxPrefab, target.position, Quaternion.identity) as Transform;
+					var vfx = Instantiate(vfxPrefab, target.position, Quaternion.identity);
 					vfx.SetParent(target.transform, true);
 				}
 				

@@ -56,7 +56,7 @@ namespace App
             phase = TeleportAbilityPhase.IN;
             GetComponent<Hero>().enabled = false;
             ShowClone();
-            vfx = Instantiate(vfxPrefab, transform.position + vfxOffset, vfxPrefab.transform.rotation) as ParticleSystem;
+            vfx = Instantiate(vfxPrefab, transform.position + vfxOffset, vfxPrefab.transform.rotation);
             transform.DOScale(0, 0.30f).SetDelay(1).SetEase(Ease.InBack);
             if (gameSound != null)
                 gameSound.Play(vfxSound, gameObject);
@@ -90,7 +90,7 @@ namespace App
         {
             if (clone != null)
                 OnCloneHidden();
-            clone = Instantiate(this.gameObject, destination, transform.rotation) as GameObject;
+            clone = Instantiate(this.gameObject, destination, transform.rotation);
             HeroAura aura = clone.GetComponent<HeroAura>();
             if (aura != null)
                 aura.enabled = false;
