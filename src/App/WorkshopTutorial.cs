@@ -46,7 +46,7 @@ namespace App
 
 		private void Step_workshop_hero_4()
 		{
-			HubMenuButton levelButton = hub.menu.GetByIndex((int)HubHome.Section.LevelSelect);
+			HubMenuButton levelButton = hub.menu.GetByIndex(HubHome.Section.LevelSelect);
 			scene.SetTrigger(scene.trigger_box, OnLevelSelect, levelButton.icon.transform);
 			scene.Spotlight2D(levelButton.icon.transform, 0.7f, 0.8f);
 		}
