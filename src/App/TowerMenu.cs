@@ -81,7 +81,7 @@ namespace App
             hud.unitInfo.Hide();
 
             CircleItem circleItem;
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < Loadout.towerCount; i++)
             {
                 TowerType towerType = loadout.towers[i];
 
