@@ -333,8 +333,8 @@ namespace App {
                 UpdateState(tower);
             }
 
-            foreach (var tower in heroes.list) {
-                UpdateState(tower);
+            foreach (var hero in heroes.list) {
+                UpdateState(hero);
             }
         }
 
