@@ -44,7 +44,7 @@ namespace App
 			float randomRotationY = UnityEngine.Random.Range (0, 360);
 			Quaternion currentRotation = Quaternion.Euler (0, randomRotationY, 0);
 
-			GameObject levelAssetGo = Instantiate (levelAssetPrefab, currentSpawnpoint.position, currentRotation) as GameObject;
+			GameObject levelAssetGo = Instantiate (levelAssetPrefab, currentSpawnpoint.position, currentRotation);
 			levelAssetGo.transform.SetParent (tr);
 		}
 

@@ -38,7 +38,7 @@ namespace App
 			if (vfxPrefab != null && vfx == null)
 			{
 				var position = GetComponent<Target>().position;
-				vfx = Instantiate(vfxPrefab, position, Quaternion.identity) as Transform;
+				vfx = Instantiate(vfxPrefab, position, Quaternion.identity);
 				vfx.SetParent(transform, true);
 			}
 		}
