@@ -119,7 +119,7 @@ namespace UI
 
 		private void OnLevelSelectComplete()
 		{
-			((hub.GetSectionByIndex(2) as LevelSelect).GetCurrentMap()).onSetupComplete.RemoveListener(OnLevelSelectComplete);
+			((hub.GetSectionByIndex(LevelSelect.SECTION_INDEX) as LevelSelect).GetCurrentMap()).onSetupComplete.RemoveListener(OnLevelSelectComplete);
 			TrySelfSelectDelay(hub.currentSection, 0.5f);
 		}
 
@@ -139,7 +139,7 @@ namespace UI
 			{
 				if (missionManager.state.availableMissionIndex >= 0 && !missionManager.state.hasBeenSeen)
 				{
-					LevelSelect levelSelect = (hub.GetSectionByIndex(2) as LevelSelect);
+					LevelSelect levelSelect = (hub.GetSectionByIndex(LevelSelect.SECTION_INDEX) as LevelSelect);
 	
 
 					if (levelSelect.GetCurrentMap().setupDone)

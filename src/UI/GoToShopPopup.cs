@@ -65,7 +65,7 @@ namespace UI
 
 			if (goToShop && Hub.main != null)
 			{
-				Shop shop = Hub.main.GetSectionByIndex(0) as Shop;
+				Shop shop = Hub.main.GetSectionByIndex(Shop.SECTION_INDEX) as Shop;
 				Hub.main.SetCurrentSection(shop);
 
 				switch (currency)

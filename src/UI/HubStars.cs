@@ -28,7 +28,7 @@ namespace UI
 
         void Init()
         {
-            levelSelect = Hub.main.GetSectionByIndex(2) as LevelSelect;
+            levelSelect = Hub.main.GetSectionByIndex(LevelSelect.SECTION_INDEX) as LevelSelect;
             OnSectionChange(Hub.main.currentSection);
 
             totalStars = levelSelect.GetTotalStars();

@@ -163,7 +163,7 @@ namespace UI
                     gotoController.Set(gotoController.levelSelect, () =>
                     {
                         isInPopup = false;
-                        Hub.main.SetCurrentSection(1);
+                        Hub.main.SetCurrentSection(Packs.SECTION_INDEX);
                     }, () =>
                     {
                         isInPopup = false;
