@@ -400,7 +400,7 @@ namespace UI
 				animTweeners.Add(ColorAnimations.DoAdd(color, 0.3f + 0.1525f, time).SetEase(Ease.InOutSine).SetLoops(-1, LoopType.Yoyo));
 			}
 	
-			animTweeners.Add((missionImage.transform.DOScale(scale, time) as Tweener).SetEase(Ease.InOutSine).SetLoops(-1, LoopType.Yoyo));
+			animTweeners.Add(missionImage.transform.DOScale(scale, time).SetEase(Ease.InOutSine).SetLoops(-1, LoopType.Yoyo));
 		}
 	
 		private void Audio(AudioClip clip, float volume = 1, float delay = 0)
