@@ -16,17 +16,17 @@ namespace UI
 
         void Awake()
         {
-            HubMenuButton HubMenuButton;
+            HubMenuButton button;
             int len = container.childCount;
 
             for (int i = 0; i < len; i++)
             {
-                HubMenuButton = container.GetChild(i).GetComponent<HubMenuButton>();
+                button = container.GetChild(i).GetComponent<HubMenuButton>();
 
-                if (HubMenuButton != null)
+                if (button != null)
                 {
-                    HubMenuButton.index = i;
-                    HubMenuButton.onSelect.AddListener(OnButtonClick);
+                    button.index = i;
+                    button.onSelect.AddListener(OnButtonClick);
                 }
             }
         }
