@@ -106,7 +106,7 @@ namespace UI
 				Transform exitTarget = direction < 0 ? exitLeft : exitRight;
 				if (Hub.main != null)
 				{
-					hubButton = Hub.main.menu.GetByIndex(1);
+					hubButton = Hub.main.menu.GetByIndex(Packs.SECTION_INDEX);
 					exitTarget = hubButton.icon.transform;
 				}
 	
