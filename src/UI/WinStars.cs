@@ -60,7 +60,7 @@ namespace UI
 			Animations.fade.SetAlpha(star3, 0);
 			
 			float startDelay = .6f;
-			float toffShieldDelay = .25f;
+			float vfxDelayRatio = .25f;
 			
 			sequence = DOTween.Sequence();
 			sequence.SetUpdate(isIndependentUpdate:true);
@@ -76,7 +76,7 @@ namespace UI
 					Audio(clipStar1);
 				});
 				
-				sequence.InsertCallback(startDelay + timePerStar * toffShieldDelay, delegate {
+				sequence.InsertCallback(startDelay + timePerStar * vfxDelayRatio, delegate {
 					spawner1.Spawn(vfx);
 				});
 			}
@@ -88,7 +88,7 @@ namespace UI
 					Audio(clipStar2);
 				});
 				
-				sequence.InsertCallback(startDelay + timePerStar * toffShieldDelay + delayPerStar, delegate {
+				sequence.InsertCallback(startDelay + timePerStar * vfxDelayRatio + delayPerStar, delegate {
 					spawner2.Spawn(vfx);
 				});
 			}
@@ -100,7 +100,7 @@ namespace UI
 					Audio(clipStar3);
 				});
 				
-				sequence.InsertCallback(startDelay + timePerStar * toffShieldDelay + delayPerStar * 2, delegate {
+				sequence.InsertCallback(startDelay + timePerStar * vfxDelayRatio + delayPerStar * 2, delegate {
 					spawner3.Spawn(vfx);
 				});
 			}
