@@ -58,7 +58,7 @@ namespace UI
 				if (achievement == null)
 					continue;
 
-				var item = (Instantiate(itemPrefab.gameObject) as GameObject).GetComponent<AchievementListItem>();
+				var item = Instantiate(itemPrefab.gameObject).GetComponent<AchievementListItem>();
 				item.transform.SetParent(itemPrefab.transform.parent, false);
 				item.name = achievement.name;
 				item.gameObject.SetActive(true);

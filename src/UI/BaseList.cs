@@ -37,7 +37,7 @@ namespace UI
 
 			foreach (BaseListItem.Data data in dataItems)
 			{
-				var item = (Instantiate(itemPrefab.gameObject) as GameObject).GetComponent<BaseListItem>();
+				var item = Instantiate(itemPrefab.gameObject).GetComponent<BaseListItem>();
 				item.transform.SetParent(parent, false);
 				item.gameObject.SetActive(true);
 

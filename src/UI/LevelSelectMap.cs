@@ -181,7 +181,7 @@ namespace UI
 			{
 				float progress = (float)k / (pathItemsPerLevel + 1);
 
-				var item = (Instantiate(pathItemPrefab.gameObject) as GameObject).GetComponent<LevelPathItem>();
+				var item = Instantiate(pathItemPrefab.gameObject).GetComponent<LevelPathItem>();
 				item.transform.SetParent(pathItemPrefab.transform.parent, false);
 				item.transform.position = Vector3.Lerp(from, to, progress);
 				item.gameObject.SetActive(true);

@@ -178,7 +178,7 @@ namespace UI
 
 		void AddUnit(RectTransform list, UnitType unitType)
 		{
-			var item = (Instantiate(unitPrefab.gameObject) as GameObject).GetComponent<WorkshopListItem>();
+			var item = Instantiate(unitPrefab.gameObject).GetComponent<WorkshopListItem>();
 			item.transform.SetParent(list, false);
 			item.name = unitType.id;
 			item.gameObject.SetActive(true);

@@ -99,7 +99,7 @@ namespace UI
 
 		void AddItem(UnitType unit, int count)
 		{
-			var item = (Instantiate(itemPrefab.gameObject) as GameObject).GetComponent<WorkshopListItem>();
+			var item = Instantiate(itemPrefab.gameObject).GetComponent<WorkshopListItem>();
 			item.transform.SetParent(itemPrefab.transform.parent, false);
 			item.gameObject.SetActive(true);
 			item.SetUnit(unit, workshop.UpdateState(unit));

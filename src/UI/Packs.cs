@@ -82,7 +82,7 @@ namespace UI
 		{
 			itemPrefab.gameObject.SetActive(false);
 
-			var item = (Instantiate(itemPrefab.gameObject) as GameObject).GetComponent<PackListItem>();
+			var item = Instantiate(itemPrefab.gameObject).GetComponent<PackListItem>();
 			item.transform.SetParent(itemPrefab.transform.parent, false);
 			item.name = "PackSlot" + slot;
 			item.slot = slot;

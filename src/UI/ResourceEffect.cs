@@ -44,7 +44,7 @@ namespace UI
 		/// </summary>
 		public static ResourceEffect Spawn(App.Store.Resource resource, int amount, Transform from, Transform to, ResourceEffect prefab, Transform container, bool fromWorld)
 		{
-			var fx = (Instantiate(prefab.gameObject) as GameObject).GetComponent<ResourceEffect>();
+			var fx = Instantiate(prefab.gameObject).GetComponent<ResourceEffect>();
 			fx.transform.SetParent(container, false);
 			fx.gameObject.SetActive(true);
 
@@ -65,7 +65,7 @@ namespace UI
 
 			for (int i = 0; i < count; i++)
 			{
-				var item = (Instantiate(itemPrefab.gameObject) as GameObject).GetComponent<Image>();
+				var item = Instantiate(itemPrefab.gameObject).GetComponent<Image>();
 				item.transform.SetParent(transform, false);
 				item.gameObject.SetActive(true);
 				if (icons != null)

@@ -234,7 +234,7 @@ namespace UI
 
 			if (isPreview) {
 				if (previewBg == null) {
-					previewBg = (Instantiate(bg.gameObject, bg.transform.parent) as GameObject).GetComponent<Image>();
+					previewBg = Instantiate(bg.gameObject, bg.transform.parent).GetComponent<Image>();
 					previewBg.transform.SetAsFirstSibling();
 					bg.transform.SetParent(bgMask, true);
 				}

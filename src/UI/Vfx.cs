@@ -53,7 +53,7 @@ namespace UI
                 return null;
             }
 
-            var vfx = UnityEngine.Object.Instantiate(prefab, position + offset, rotation) as GameObject;
+            var vfx = UnityEngine.Object.Instantiate(prefab, position + offset, rotation);
 
             vfx.transform.SetParent(into);
             vfx.transform.localScale = new Vector3 (scale, scale, scale);

@@ -88,7 +88,7 @@ namespace UI
 
 		void Add(UnitItems list, UnitType unitType)
 		{
-			var item = (Instantiate(itemPrefab.gameObject) as GameObject).GetComponent<WorkshopListItem>();
+			var item = Instantiate(itemPrefab.gameObject).GetComponent<WorkshopListItem>();
 			item.transform.SetParent(list.container, false);
 			item.name = unitType.id;
 			item.gameObject.SetActive(true);
