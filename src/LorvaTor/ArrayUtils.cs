@@ -19,16 +19,16 @@ namespace LorvaTor
         public static void RemoveItem<T>(ref T[] array, int index)
         {
             int length = array.Length;
-            bool flag = false;
+            bool found = false;
             for (int i = 0; i < length; i++)
             {
-                if (flag)
+                if (found)
                 {
                     array[i - 1] = array[i];
                 }
                 else if (i == index)
                 {
-                    flag = true;
+                    found = true;
                 }
             }
             Array.Resize<T>(ref array, length - 1);
@@ -36,7 +36,7 @@ namespace LorvaTor
         public static void MoveItemUp<T>(ref T[] array, int index)
         {
             int length = array.Length;
-            T t = array[index];
+            T item = array[index];
             for (int i = 0; i < length; i++)
             {
                 if (i == index)
@@ -44,7 +44,7 @@ namespace LorvaTor
                     if (i != 0)
                     {
                         array[i] = array[i - 1];
-                        array[i - 1] = t;
+                        array[i - 1] = item;
                     }
                     break;
                 }
@@ -53,7 +53,7 @@ namespace LorvaTor
         public static void MoveItemDown<T>(ref T[] array, int index)
         {
             int length = array.Length;
-            T t = array[index];
+            T item = array[index];
             for (int i = 0; i < length; i++)
             {
                 if (i == index)
@@ -61,7 +61,7 @@ namespace LorvaTor
                     if (i != length - 1)
                     {
                         array[i] = array[i + 1];
-                        array[i + 1] = t;
+                        array[i + 1] = item;
                     }
                     break;
                 }
