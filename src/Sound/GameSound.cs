@@ -156,9 +156,9 @@ namespace Sound
 
         public float GetVolume(string track)
         {
-            float percentage = 0;
-            mixer.GetFloat(track, out percentage);
-            return percentage;
+            float db = 0;
+            mixer.GetFloat(track, out db);
+            return db;
         }
 
         public float GetDefaultVolume(string track)
