@@ -15,8 +15,8 @@ public class SoundControls : MonoBehaviour
 	{
 		Injector.Inject(this);
 
-		sfx.slider.minValue = -30;
-		sfx.slider.maxValue = 0;
+		sfx.slider.minValue = Sound.GameSound.DB_MIN;
+		sfx.slider.maxValue = Sound.GameSound.DB_MAX;
 		sfx.slider.value = sound.GetVolume("SFX");
 		sfx.onValueChanged.AddListener(OnAudioChanged);
 		
@@ -25,8 +25,8 @@ public class SoundControls : MonoBehaviour
 			sfx.returnValue = sound.GetDefaultVolume("SFX");
 		}
 
-		music.slider.minValue = -30;
-		music.slider.maxValue = 0;
+		music.slider.minValue = Sound.GameSound.DB_MIN;
+		music.slider.maxValue = Sound.GameSound.DB_MAX;
 		music.slider.value = sound.GetVolume("Music");
 		music.onValueChanged.AddListener(OnMusicChanged);
 		
