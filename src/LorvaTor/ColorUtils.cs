@@ -7,8 +7,7 @@ namespace LorvaTor
     {
         public static string colorToHex(Color32 color)
         {
-            string hex = color.r.ToString("X2") + color.g.ToString("X2") + color.b.ToString("X2");
-            return hex;
+            return color.r.ToString("X2") + color.g.ToString("X2") + color.b.ToString("X2");
         }
 
 		public static Color hexToColor(string hex)

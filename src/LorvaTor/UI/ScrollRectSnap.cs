@@ -132,8 +132,7 @@ namespace LorvaTor.UI
         protected double GetHoritontalTarget(int index)
         {
             if (itemCount <= 1) return 0;
-            double target = (((double)index) / ((double)itemCount - 1));
-            return target;
+            return (((double)index) / ((double)itemCount - 1));
         }
 
         protected Vector2 GetContainerPosition(RectTransform content)
