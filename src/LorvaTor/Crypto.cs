@@ -30,14 +30,13 @@ namespace LorvaTor
         public static byte[] Encrypt(byte[] data, byte[] Key, byte[] IV)
         {
             var ms = new MemoryStream();
-            var rienda = Rijndael.Create();
-            rienda.Key = Key;
-            rienda.IV = IV;
-            var cs = new CryptoStream(ms, rienda.CreateEncryptor(), CryptoStreamMode.Write);
+            var alg = Rijndael.Create();
+            alg.Key = Key;
+            alg.IV = IV;
+            var cs = new CryptoStream(ms, alg.CreateEncryptor(), CryptoStreamMode.Write);
             cs.Write(data, 0, data.Length);
             cs.Close();
-            byte[] encryptedData = ms.ToArray();
-            return encryptedData;
+            return ms.ToArray();
         }
 
         /// <summary>
@@ -50,11 +49,11 @@ namespace LorvaTor
 
             var pdb = new PasswordDeriveBytes(Password, System.Text.Encoding.ASCII.GetBytes("SALT_PLACEHOLDER"));
 
-            var riden = Rijndael.Create();
-            riden.Key = pdb.GetBytes(32);
-            riden.IV = pdb.GetBytes(16);
+            var alg = Rijndael.Create();
+            alg.Key = pdb.GetBytes(32);
+            alg.IV = pdb.GetBytes(16);
 
-            CryptoStream cs = new CryptoStream(fsOut, riden.CreateEncryptor(), CryptoStreamMode.Write);
+            CryptoStream cs = new CryptoStream(fsOut, alg.CreateEncryptor(), CryptoStreamMode.Write);
 
             int readBuffer = 4096;
             byte[] buffer = new byte[readBuffer];
@@ -86,8 +85,7 @@ namespace LorvaTor
             CryptoStream cs = new CryptoStream(ms, alg.CreateDecryptor(), CryptoStreamMode.Write);
             cs.Write(cipherData, 0, cipherData.Length);
             cs.Close();
-            byte[] decryptedData = ms.ToArray();
-            return decryptedData;
+            return ms.ToArray();
         }
 
         public static byte[] Decrypt(byte[] cipherData, string Password)
@@ -103,11 +101,11 @@ namespace LorvaTor
 
             var pdb = new PasswordDeriveBytes(Password, System.Text.Encoding.ASCII.GetBytes("SALT_PLACEHOLDER"));
 
-            var riden = Rijndael.Create();
-            riden.Key = pdb.GetBytes(32);
-            riden.IV = pdb.GetBytes(16);
+            var alg = Rijndael.Create();
+            alg.Key = pdb.GetBytes(32);
+            alg.IV = pdb.GetBytes(16);
 
-            CryptoStream cs = new CryptoStream(fsOut, riden.CreateDecryptor(), CryptoStreamMode.Write);
+            CryptoStream cs = new CryptoStream(fsOut, alg.CreateDecryptor(), CryptoStreamMode.Write);
 
             int readBuffer = 4096;
             byte[] buffer = new byte[readBuffer];
