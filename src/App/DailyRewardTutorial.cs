@@ -18,7 +18,7 @@ namespace App
 
         void OnAllSectionLoaded()
         {
-            levelSelect = hub.GetSectionByIndex(LevelSelect.SECTION_INDEX) as LevelSelect;
+            levelSelect = hub.GetSectionByIndex(HubHome.Section.LevelSelect) as LevelSelect;
             var map = levelSelect.GetCurrentMap();
             if (map.setupDone)
             {
